@@ -1,0 +1,201 @@
+using SqlSugar;
+using System;
+using System.ComponentModel;
+
+namespace QuaroZo
+{
+    /// <summary>
+    /// MySQL connection settings edited in a property grid. Browsable hides a member from the grid
+    /// and ReadOnly blocks editing there. SugarColumn sets the column type when the record is
+    /// saved.
+    /// </summary>
+    public class MySqlConfig
+    {
+        /// <summary>
+        /// The key is hidden from the grid so the user cannot edit it.
+        /// </summary>
+        [Browsable(false)]
+        public int Id { get; set; }
+
+        private string linkname = "MySql数据连接";
+        [Browsable(true)]
+        [Category("连接信息")]
+        [DisplayName("连接名称")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "varchar(50)")]
+        public string LinkName
+        {
+            get { return linkname; }
+            set { linkname = value; }
+        }
+
+        /// <summary>
+        /// This is fixed to "MySql" and read-only in the grid. Code can still assign it, but the
+        /// user cannot.
+        /// </summary>
+        private string dbtype = "MySql";
+        [Browsable(true)]
+        [Category("连接信息")]
+        [DisplayName("数据库类型")]
+        [ReadOnly(true)]
+        [DefaultValue(true)]
+        [SugarColumn(ColumnDataType = "varchar(20)")]
+        public string DbType
+        {
+            get { return dbtype; }
+            set { dbtype = value; }
+        }
+
+        private bool isuse = true;
+        [Browsable(true)]
+        [Category("连接信息")]
+        [DisplayName("是否启用")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "bool")]
+        public bool IsUse
+        {
+            get { return isuse; }
+            set { isuse = value; }
+        }
+
+
+        /// <summary>
+        /// Defaults to the local machine. The description allows a host name as well as an IP.
+        /// </summary>
+        private string linkip = "localhost";
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("IP地址")]
+        [Description("可以是IP地址，也可以是网址")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "varchar(50)")]
+        public string LinkIP
+        {
+            get { return linkip; }
+            set { linkip = value; }
+        }
+
+        /// <summary>
+        /// The port is kept as a string, so nothing checks its range. "3306" is only the starting
+        /// value, and the column holds up to 20 characters.
+        /// </summary>
+        private string linkport = "3306";
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("端口号")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "varchar(20)")]
+        public string LinkPort
+        {
+            get { return linkport; }
+            set { linkport = value; }
+        }
+
+        /// <summary>
+        /// This has no default and stays null until the user fills it in. The same holds for
+        /// PassWord.
+        /// </summary>
+        private string databasename;
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("数据库名称")]
+        [SugarColumn(ColumnDataType = "varchar(50)")]
+        public string DataBaseName
+        {
+            get { return databasename; }
+            set { databasename = value; }
+        }
+
+        private string loginname = "root";
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("用户名")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "varchar(20)")]
+        public string LoginName
+        {
+            get { return loginname; }
+            set { loginname = value; }
+        }
+
+        private string password;
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("登录密码")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "varchar(20)")]
+        public string PassWord
+        {
+            get { return password; }
+            set { password = value; }
+        }
+
+        private int timeout = 2;
+        [Browsable(true)]
+        [Category("数据库信息")]
+        [DisplayName("连接超时")]
+        [Description("连接数据超时的时间，单位是秒。")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "int")]
+        public int Timeout
+        {
+            get { return timeout; }
+            set { timeout = value; }
+        }
+
+        /// <summary>
+        /// Hidden from the grid, so it stays at 2 seconds unless code changes it. SQL Server starts
+        /// at 1 and SQLite at 5.
+        /// </summary>
+        private int storecycle = 2;
+        [Browsable(false)]
+        [Category("数据库信息")]
+        [DisplayName("储存周期")]
+        [Description("数据库储存的周期，单位是秒。")]
+        [ReadOnly(false)]
+        [DefaultValue(false)]
+        [SugarColumn(ColumnDataType = "int")]
+        public int StoreCycle
+        {
+            get { return storecycle; }
+            set { storecycle = value; }
+        }
+
+
+        /// <summary>
+        /// genderItem limits grid input to "all" or "once", but the member is hidden from the grid,
+        /// so the value is null unless code sets it.
+        /// </summary>
+        private string storeway;
+        [Browsable(false)]
+        [Category("数据库信息")]
+        [DisplayName("储存方式")]
+        [Description("和储存周期组合使用，如5秒周期内，存一次还是全部存。")]
+        [SugarColumn(ColumnDataType = "varchar(10)")]
+        [TypeConverter(typeof(genderItem))]
+        public string StoreWay
+        {
+            get { return storeway; }
+            set { storeway = value; }
+        }
+
+        private DateTime lastedittime = DateTime.Now;
+        [Browsable(true)]
+        [Category("修改信息")]
+        [DisplayName("最后修改时间")]
+        [SugarColumn(ColumnDataType = "datetime")]
+        public DateTime LastEditTime
+        {
+            get { return lastedittime; }
+            set { lastedittime = value; }
+        }
+
+    }
+}
