@@ -1,6 +1,6 @@
 using QuaviRix;
-using QuaviRix.BaseEnum;
-using QuaviRix.CanDataLib;
+using static QuaviRix.BaseEnum;
+using static QuaviRix.CanDataLib;
 using QuaroZo;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -157,7 +157,7 @@ namespace DataGateWay
                 case ("Can"):
 
                     PlcCanDto canDto = new PlcCanDto();
-                    PropertyAttribute<PlcpSpaceNetDto> Attribute = new PropertyAttribute<PlcpSpaceNetDto>();
+                    PropertyAttribute<PlcCanDto> Attribute = new PropertyAttribute<PlcCanDto>();
                     if (ID > 0)
                     {
                         Attribute.SetReadOnly("PlcCode", true);

@@ -33,6 +33,7 @@ namespace DataGateWay
             this.TsmEnableF = new System.Windows.Forms.ToolStripMenuItem();
             this.TsmLockO = new System.Windows.Forms.ToolStripMenuItem();
             this.TsmLockF = new System.Windows.Forms.ToolStripMenuItem();
+            this.TsmRestart = new System.Windows.Forms.ToolStripMenuItem();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this.button1 = new System.Windows.Forms.Button();
             this.contextMenu.SuspendLayout();
@@ -134,7 +135,8 @@ namespace DataGateWay
             this.TsmEnableO,
             this.TsmEnableF,
             this.TsmLockO,
-            this.TsmLockF});
+            this.TsmLockF,
+            this.TsmRestart});
             this.TsmProcess.Image = global::DataGateWay.Properties.Resources.T13;
             this.TsmProcess.Name = "TsmProcess";
             this.TsmProcess.Size = new System.Drawing.Size(190, 32);
@@ -167,6 +169,13 @@ namespace DataGateWay
             this.TsmLockF.Size = new System.Drawing.Size(180, 22);
             this.TsmLockF.Text = "解锁进程";
             this.TsmLockF.Click += new System.EventHandler(this.TsmLockF_Click);
+            // 
+            // TsmRestart
+            // 
+            this.TsmRestart.Name = "TsmRestart";
+            this.TsmRestart.Size = new System.Drawing.Size(180, 22);
+            this.TsmRestart.Text = "重启进程";
+            this.TsmRestart.Click += new System.EventHandler(this.TsmRestart_Click);
             // 
             // imageList1
             // 
@@ -217,6 +226,7 @@ namespace DataGateWay
         private System.Windows.Forms.ToolStripMenuItem TsmLockO;
         private System.Windows.Forms.ToolStripMenuItem TsmEnableF;
         private System.Windows.Forms.ToolStripMenuItem TsmLockF;
+        private System.Windows.Forms.ToolStripMenuItem TsmRestart;
         private System.Windows.Forms.ColumnHeader ProcCode;
     }
 }

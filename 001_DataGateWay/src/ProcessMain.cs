@@ -211,7 +211,7 @@ namespace DataGateWay
                     MessageBox.Show("请先选择进程！");
                     return;
                 }
-                ProcessList pr = list.Find(x => x.ProcName == ProcName);
+                ProcessList pr = list.Find(x => x.ProcCode == ProcName);
                 if (pr != null)
                 {
                     BaseCommLib.StopProcess(pr.ProcName);

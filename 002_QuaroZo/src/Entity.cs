@@ -151,7 +151,7 @@ namespace QuaroZo
                 // The choices are fixed at compile time, so supporting another device type means
                 // adding its name here.
                 return new StandardValuesCollection(new string[] { "VCI_PCI5121", "VCI_PCI9810", "VCI_USBCAN1", "VCI_USBCAN2", "VCI_PCI9820","VCI_PCI5110",
-                "VCI_CANLITE","VCI_ISA9620","VCI_ISA5420","VCI_PC104CAN","VCI_DNP9810","VCI_PCI9840","VCI_PC104CAN2","VCI_PCI9820I","VCI_PEC9920","VCI_PCIE9221","VCI_CANDTU200",
+                "VCI_CANLITE","VCI_ISA9620","VCI_ISA5420","VCI_PC104CAN","VCI_DNP9810","VCI_PCI9840","VCI_PC104CAN2","VCI_PCI9820I","VCI_PEC_9920","VCI_PCIE_9221","VCI_CANDTU",
                     "VCI_USBCAN_E_U","VCI_USBCAN_2E_U"});
             }
             public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)

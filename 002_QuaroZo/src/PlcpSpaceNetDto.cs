@@ -119,7 +119,7 @@ namespace QuaroZo
         [DefaultValue(false)]   //默认值
         [Description("")]    //描叙
         [TypeConverter(typeof(PlcDataFormatItem))]  //下拉选项
-        public string PlcDataFormat { get; set; }
+        public string DataFormat { get; set; }
         /// <summary>
         /// 编码
         /// </summary>
@@ -154,7 +154,7 @@ namespace QuaroZo
         public class PlcDataFormatItem : StringConverter
         {
             /// <summary>
-            /// This is a separate nested copy of the converter. PlcDataFormat here resolves to this
+            /// This is a separate nested copy of the converter. DataFormat here resolves to this
             /// class, not to the one in PlcMQTTDto, so changing one list leaves the other
             /// unchanged.
             /// </summary>
@@ -165,13 +165,13 @@ namespace QuaroZo
 
             public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
             {
-                // PlcDataFormat stores one of these four strings exactly as written.
+                // DataFormat stores one of these four strings exactly as written.
                 return new StandardValuesCollection(new[] { "ABCD", "BADC", "CDAB", "DCBA" });
             }
 
             public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
             {
-                // Exclusive, so only listed values are accepted. PlcDataFormat is editable here,
+                // Exclusive, so only listed values are accepted. DataFormat is editable here,
                 // unlike DataFormat in PlcMQTTDto.
                 return true;
             }

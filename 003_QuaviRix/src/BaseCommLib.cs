@@ -9,19 +9,12 @@ using System.Net.Sockets;
 using QuaroZo;
 using SqlSugar;
 using HslCommunication;
-using HslCommunication.BasicFramework;
 using HslCommunication.Core;
 using HslCommunication.LogNet;
-using HslCommunication.Profinet.Omron;
-using HslCommunication.Profinet.Siemens;
-using HslCommunication.Profinet;
 using static QuaviRix.BaseEnum;
-using HslCommunication.Profinet.LSIS;
 using Newtonsoft.Json;
 using System.Text.RegularExpressions;
-using HslCommunication.Instrument.DLT;
 using HslCommunication.ModBus;
-using HslCommunication.Enthernet;
 using StackExchange.Redis;
 
 namespace QuaviRix

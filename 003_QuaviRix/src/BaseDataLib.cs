@@ -52,7 +52,7 @@ namespace QuaviRix
 
         public static void InitSqlData(string DataBaseName)
         {
-            linkstr = "Data Source=" + System.IO.Directory.GetCurrentDirectory() + "\\" + DataBaseName + ".db;";
+            linkstr = "Data Source=" + System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), DataBaseName + ".db") + ";";
             syscontext = new Dbcontext().GetbyCon(linkstr, SqlSugar.DbType.Sqlite);
         }
 

@@ -427,7 +427,7 @@ namespace QuaviRix
                         for (uint i = 0; i < nRetLen; i++)
                         {
                             // Frame i begins i × SizeOf(VCI_CAN_OBJ) bytes into the buffer.
-                            VCI_CAN_OBJ GStruct = (VCI_CAN_OBJ)Marshal.PtrToStructure((IntPtr)(((UInt32)pReceiveStr1) + i * Marshal.SizeOf(typeof(VCI_CAN_OBJ))), typeof(VCI_CAN_OBJ));
+                            VCI_CAN_OBJ GStruct = (VCI_CAN_OBJ)Marshal.PtrToStructure((IntPtr)(((long)pReceiveStr1) + i * Marshal.SizeOf(typeof(VCI_CAN_OBJ))), typeof(VCI_CAN_OBJ));
 
                             // Points are sliced from the Get8BytesFromByteArray result for the
                             // channel's DataFormat, not from the bytes as received.
@@ -543,7 +543,7 @@ namespace QuaviRix
                             {
                                 // With FormulaFK set, the text returned by GetRealVal is what gets
                                 // packed.
-                                strFormulaCalPara = BaseCommLib.GetRealVal(PlcRealVal, item.FormulaFK);
+                                strFormulaCalPara = BaseCommLib.GetRealVal(PlcRealVal, item.FormulaFK, item.SecPoint);
                             }
                             else
                             {

@@ -1,6 +1,5 @@
 using HslCommunication;
 using HslCommunication.ModBus;
-using HslCommunication.Profinet.Siemens;
 using QuaroZo;
 using Newtonsoft.Json.Linq;
 using SqlSugar;
@@ -10,8 +9,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading.Tasks;
 using HslCommunication.Core;
-using HslCommunication.Profinet.AllenBradley;
-using HslCommunication.Serial;
 
 namespace QuaviRix
 {
@@ -317,7 +314,7 @@ namespace QuaviRix
                 case "bit":
                     // Only counts of 2, 4 or 8 select a branch below; any other count leaves value
                     // as an empty string.
-                    int BitCount = (pt.MsgStart - pt.MsgEnd + 1) * 2;
+                    int BitCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
                     // The byte comes from BitStart and the bit from BitEnd, after the bytes are
                     // reordered by format. BitStart 10 picks byte 1, and BitEnd 10 picks bit 2.
                     int BitArrIndex = pt.BitStart / 8;

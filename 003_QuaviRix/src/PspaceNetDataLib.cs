@@ -102,7 +102,7 @@ namespace QuaviRix
                 // States is cleared before Disconnect. If Disconnect throws, thisPlc shows 0 but
                 // the ListPlc entry is never updated.
                 thisPlc.States = 0;
-                thisPlc.PlcClient.Disconnect();
+                ((DbConnector)thisPlc.PlcClient).Disconnect();
                 pSpaceCTLNET.Common.StopAPI();
                 thisPlc.PlcClient = null;
                 thisPlc.readWriteNet = null;
@@ -144,7 +144,7 @@ namespace QuaviRix
                 try
                 {
                     RealDataSet rds = new RealDataSet();
-                    DataIO.Snapshot(thisPlc.PlcClient, vector, rds);
+                    DataIO.Snapshot((DbConnector)thisPlc.PlcClient, vector, rds);
                     foreach (TagValue item in rds)
                     {
                         wp = item;

@@ -236,7 +236,7 @@ namespace QuaviRix
                     message = StringLib.GetStringFromByteArrayByEncoding(databyte, offset, pt.AddressEnd - pt.AddressStart + 1, System.Text.Encoding.UTF8).ToString();
                     break;
                 case "bit":                   
-                    int Lengh = (pt.MsgStart - pt.MsgEnd + 1) * 2;
+                    int Lengh = (pt.MsgEnd - pt.MsgStart + 1) * 2;
                     int BitArrIndex = pt.BitStart / 8;
                     int BitIndex = pt.BitEnd % 8;
                     // Only spans of 2, 4 or 8 bytes yield a value; any other length leaves the

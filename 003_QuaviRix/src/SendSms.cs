@@ -15,8 +15,8 @@ namespace QuaviRix
     {
         public string Send(string appKey, string appSecret, string sender, string templateId, string receiver, string Paras)
         {
-            //URL
-            string url = "https://smsapi.cn-north-4.myhuaweicloud.com:443/sms/batchSendSms/v1";
+            //URL，环境变量SMS_API_URL可改为其他地址
+            string url = Environment.GetEnvironmentVariable("SMS_API_URL") ?? "https://smsapi.cn-north-4.myhuaweicloud.com:443/sms/batchSendSms/v1";
             // 状态报告接收
             string statusCallBack = "";
             // 模板变量
