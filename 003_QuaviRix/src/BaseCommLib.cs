@@ -118,7 +118,7 @@ namespace QuaviRix
                 Process[] processes = Process.GetProcessesByName(FileName);
                 if (processes.Length == 0)
                 {
-                    ProcessStartInfo psi = new ProcessStartInfo(FileName);
+                    ProcessStartInfo psi = new ProcessStartInfo(path + FileName);
                     psi.WorkingDirectory = System.IO.Path.GetDirectoryName(path + FileName);
                     Process.Start(psi);
                     res.title = "消息";

@@ -18,7 +18,7 @@ namespace QuaviRix
                 using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(offset, length))
                 {
 
-                    int chSize = Marshal.SizeOf(typeof(Char));
+                    int chSize = sizeof(Char);
                     // Each char is two bytes and is written back unchanged. length should be even,
                     // or the last read passes the end of the view.
                     for (long i = 0; i < length; i += chSize)
@@ -40,7 +40,7 @@ namespace QuaviRix
                 using (MemoryMappedViewAccessor accessor = mmf.CreateViewAccessor(offset, length))
                 {
 
-                    int chSize = Marshal.SizeOf(typeof(Char));
+                    int chSize = sizeof(Char);
                     for (long i = 0; i < length; i += chSize)
                     {
 

@@ -157,19 +157,18 @@ namespace QuaviRix
                 RSA.FromXmlString(privateKey);
                 byte[] Decryptdata;
                 byte[] data;
-                StringBuilder sb = new StringBuilder();
-                string ss = string.Empty;
+                // 按块解密后整体解码：117字节的块会拆开一个双字节字符
+                MemoryStream ms = new MemoryStream();
                 int length = ciphertext.Length / 172;
                 for (int i = 0; i < length; i++)
                 {
                     Decryptdata = Convert.FromBase64String(ciphertext.Substring(i * 172, 172));
                     data = RSA.Decrypt(Decryptdata, false);
-                    ss = new UnicodeEncoding().GetString(data);
-                    sb.Append(ss);
+                    ms.Write(data, 0, data.Length);
                 }
                 result.Success = true;
                 result.msg = "成功";
-                result.data = sb.ToString();
+                result.data = new UnicodeEncoding().GetString(ms.ToArray());
             }
             catch (Exception ex)
             {
