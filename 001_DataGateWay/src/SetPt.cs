@@ -67,13 +67,13 @@ namespace DataGateWay
             thisdto.DevCode = plc.PlcCode;
             thisdto.DevNames = plc.PlcName;
             thisdto.PtReadonly = PtReadonly;
-            // 新点位的其余文本字段存为空串
+            // 新点位未填的文本字段存为空串
             PlcPoint point = ID > 0 ? BaseDataLib.syscontext.Queryable<PlcPoint>().Where(x => x.Id == ID).First() : new PlcPoint()
             {
-                PtGroupTwo = "", Remarks = "", FormulaJX = "", RemarksJX = "", FormulaFK = "", RemarksFK = "", CreateCondition = "", SimulateMinVal = "",
-                SimulateMaxVal = "", FixedVal = "", SimulateFormula = "", SimulateRegister = "", PtTagAlias = "", ExternalKey = "", ExternalVal = ""
+                PtGroup = "", PtGroupTwo = "", PtDataType = "", Remarks = "", FormulaJX = "", RemarksJX = "", FormulaFK = "", RemarksFK = "", CreateCondition = "",
+                SimulateMinVal = "", SimulateMaxVal = "", FixedVal = "", SimulateFormula = "", SimulateRegister = "", PtTagAlias = "", ExternalKey = "", ExternalVal = ""
             };
-            JsonConvert.PopulateObject(JsonConvert.SerializeObject(thisdto), point);
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(thisdto, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), point);
             if (ID > 0)
             {
                 BaseDataLib.syscontext.Updateable(point).ExecuteCommand();
