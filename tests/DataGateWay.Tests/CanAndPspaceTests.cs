@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using QuaroZo;
 using QuaviRix;
@@ -24,7 +25,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void WritesAGroupAsOneFrameAndReadsTheLoopedBackFrameIntoItsPoints()
+        public async Task WritesAGroupAsOneFrameAndReadsTheLoopedBackFrameIntoItsPoints()
         {
             Gateway.Open();
             PlcList plc = Gateway.AddChannel("C1", "Can", CanInfo("500Kbps"));
@@ -66,7 +67,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void ConnectsToPspaceReadsTagsIntoPointsAndCloses()
+        public async Task ConnectsToPspaceReadsTagsIntoPointsAndCloses()
         {
             Gateway.Open();
             string server = Path.Combine(Directory.GetCurrentDirectory(), "pspace_" + Guid.NewGuid().ToString("N") + ".json");

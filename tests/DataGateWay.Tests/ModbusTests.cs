@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using HslCommunication.Core;
 using Newtonsoft.Json.Linq;
 using QuaroZo;
@@ -51,7 +52,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void ConnectsReadsEveryPointByTypeAndByteOrderAndCloses()
+        public async Task ConnectsReadsEveryPointByTypeAndByteOrderAndCloses()
         {
             var (abcd, cdab) = Channels();
             Assert.True((await ModbusDataLib.ConnectionModbusTcpNet(abcd)).Success);
@@ -79,7 +80,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void AFailedConnectOrReadLeavesTheChannelClosed()
+        public async Task AFailedConnectOrReadLeavesTheChannelClosed()
         {
             PlcList plc = Gateway.AddChannel("M3", "ModBus-TCP", TcpInfo(Processes.FreePort()));
 
@@ -96,7 +97,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void WritesByTagAndByAddressIncludingBits()
+        public async Task WritesByTagAndByAddressIncludingBits()
         {
             PlcList plc = Gateway.AddChannel("W1", "ModBus-TCP", TcpInfo(devices.TcpPort));
             PlcPoint bit = Gateway.Point(plc.Id, "W1B", "bit", 305, 305);
@@ -133,7 +134,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void RtuChannelsOnOnePortShareItsState()
+        public async Task RtuChannelsOnOnePortShareItsState()
         {
             PlcList first = Gateway.AddChannel("R1", "ModBus-RTU", RtuInfo());
             PlcList second = Gateway.AddChannel("R2", "ModBus-RTU", RtuInfo(), "CDAB");
@@ -153,7 +154,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void S7DataLibConnectsReadsAndWrites()
+        public async Task S7DataLibConnectsReadsAndWrites()
         {
             PlcList plc = Gateway.AddChannel("S1", "ModBus-TCP", TcpInfo(devices.TcpPort));
             Gateway.Insert(Gateway.Point(plc.Id, "S1I", "int", 1), Bits(plc.Id, "S1B", 9, 10, 24, 31));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -38,7 +39,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void RedisSortedSetsAndTheTimedDelete()
+        public async Task RedisSortedSetsAndTheTimedDelete()
         {
             var redis = new RedisLib("localhost:6379");
             Assert.True(redis.ZSAdd(key, key + ":a", 1));
@@ -62,7 +63,7 @@ namespace DataGateWay.Tests
         }
 
         [Fact]
-        public async void RedisSetsHashesAndStrings()
+        public async Task RedisSetsHashesAndStrings()
         {
             var redis = new RedisLib("localhost:6379");
             Assert.True(redis.SetAddAsync(key + ":set", "x"));
