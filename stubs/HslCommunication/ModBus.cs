@@ -29,11 +29,13 @@ namespace HslCommunication.ModBus
 
         OperateResult<ushort> Address(string address)
         {
-            if (!int.TryParse(address.Split(';').Last(), out int number) || number - (AddressStartWithZero ? 0 : 1) < 0 || number > 65535)
+            bool parsed = int.TryParse(address.Split(';').Last(), out int number);
+            int register = number - (AddressStartWithZero ? 0 : 1);
+            if (!parsed || register < 0 || register > 65535)
             {
                 return new OperateResult<ushort>("地址格式错误：" + address);
             }
-            return OperateResult.CreateSuccessResult((ushort)(number - (AddressStartWithZero ? 0 : 1)));
+            return OperateResult.CreateSuccessResult((ushort)register);
         }
 
         /// <summary>One request for the register or coil at the address plus offset; the answer's data unit.</summary>

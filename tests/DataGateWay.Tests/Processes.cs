@@ -82,15 +82,16 @@ namespace DataGateWay.Tests
         public ModbusDevices()
         {
             string script = Path.Combine(Processes.Root, "stubs/ModbusDevice/modbus_device.py");
-            TcpPort = Processes.FreePort();
-            tcp = Processes.Start("/usr/bin/python3", $"{script} tcp 127.0.0.1 {TcpPort} {Registers}");
             Directory.CreateDirectory(folder);
             Port = Path.Combine(folder, "com");
             socat = Processes.Start("socat", $"pty,raw,echo=0,link={folder}/dev pty,raw,echo=0,link={Port}");
             Processes.WaitFor(() => File.Exists(Port) && File.Exists(folder + "/dev"), "socat pty pair");
             rtu = Processes.Start("/usr/bin/python3", $"{script} rtu {folder}/dev {Registers}");
+            TcpPort = Processes.FreePort();
+            tcp = Processes.Start("/usr/bin/python3", $"{script} tcp 127.0.0.1 {TcpPort} {Registers}");
+            // The RTU device started first; once its twin listens, it has had as long to open its end.
             Processes.WaitFor(() => Processes.Listening(TcpPort), "Modbus TCP device");
-            Thread.Sleep(1000);
+            Thread.Sleep(500);
         }
 
         public int TcpPort { get; }
