@@ -10,7 +10,7 @@ namespace DataGateWay.Tests
     /// <summary>Starts the stand-in devices and hosts that tests talk to, and stops them.</summary>
     public static class Processes
     {
-        public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+        public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Processes).Assembly.Location), "../../../../.."));
 
         public static Process Start(string file, string arguments)
         {
