@@ -9,8 +9,14 @@ namespace DataGateWay.Tests
     /// <summary>A new gateway database in the test's folder, opened as the program opens it, and fresh shared lists.</summary>
     public static class Gateway
     {
+        static string previous;
+
         public static string Open()
         {
+            if (previous != null)
+            {
+                File.Delete(previous);
+            }
             string name = "gateway_" + Guid.NewGuid().ToString("N");
             BaseDataLib.InitSqlData(name);
             BaseDataLib.syscontext.CodeFirst.InitTables(typeof(ProcessList), typeof(PlcList), typeof(PlcPoint), typeof(PlcPointEvent),
@@ -20,7 +26,7 @@ namespace DataGateWay.Tests
             BaseDataLib.ListAllPoint = new List<PlcPoint>();
             BaseDataLib.ListMsg = new List<PlcMsg>();
             BaseDataLib.SystemInfo = new SysInfo();
-            return Path.Combine(Directory.GetCurrentDirectory(), name + ".db");
+            return previous = Path.Combine(Directory.GetCurrentDirectory(), name + ".db");
         }
 
         /// <summary>A channel row as PlcAdd stores it, saved and loaded into BaseDataLib.ListPlc.</summary>

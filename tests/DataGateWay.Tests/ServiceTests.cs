@@ -36,6 +36,7 @@ namespace DataGateWay.Tests
             Assert.Null(redis.GetDatabase().KeyTimeToLive(key));
             redis.ListClear(key);
             Assert.False(redis.IsSet(key));
+            redis.GetDatabase().Multiplexer.Dispose();
         }
 
         [Fact]
@@ -60,6 +61,7 @@ namespace DataGateWay.Tests
             Assert.Equal(new[] { key + ":c" }, redis.ZSRangeByScore(key, 0, 10));
             Assert.Equal(1, redis.ZSRemoveRangeByScore(key, 0, 10));
             redis.GetDatabase().KeyDelete(key + ":c");
+            redis.GetDatabase().Multiplexer.Dispose();
         }
 
         [Fact]
@@ -85,6 +87,7 @@ namespace DataGateWay.Tests
             Assert.Null(redis.StringGet<string>(key + ":none"));
             Assert.True(redis.IsSet(key));
             redis.GetDatabase().KeyDelete(new RedisKey[] { key, key + ":set" });
+            redis.GetDatabase().Multiplexer.Dispose();
         }
 
         /// <summary>An HTTP listener on loopback that answers each request with its method, Authorization header and body.</summary>
