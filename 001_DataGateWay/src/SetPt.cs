@@ -18,6 +18,15 @@ namespace DataGateWay
         string PtReadonly = "";
 
         PlcPointDto thisdto = new PlcPointDto();
+
+        /// <summary>
+        /// 新点位未填的文本字段存为空串
+        /// </summary>
+        PlcPoint point = new PlcPoint()
+        {
+            PtGroup = "", PtGroupTwo = "", PtDataType = "", Remarks = "", FormulaJX = "", RemarksJX = "", FormulaFK = "", RemarksFK = "", CreateCondition = "",
+            SimulateMinVal = "", SimulateMaxVal = "", FixedVal = "", SimulateFormula = "", SimulateRegister = "", PtTagAlias = "", ExternalKey = "", ExternalVal = ""
+        };
         /// <summary>
         /// Id为0时新增点位，否则修改该点位；devId为默认的所属通道，ptReadonly为保存的读写属性
         /// </summary>
@@ -33,8 +42,8 @@ namespace DataGateWay
         {
             if (ID > 0)
             {
-                PlcPoint p = BaseDataLib.syscontext.Queryable<PlcPoint>().Where(x => x.Id == ID).First();
-                thisdto = JsonConvert.DeserializeObject<PlcPointDto>(JsonConvert.SerializeObject(p));
+                point = BaseDataLib.syscontext.Queryable<PlcPoint>().Where(x => x.Id == ID).First();
+                thisdto = JsonConvert.DeserializeObject<PlcPointDto>(JsonConvert.SerializeObject(point));
                 this.Text = "点位修改";
             }
             else
@@ -67,12 +76,6 @@ namespace DataGateWay
             thisdto.DevCode = plc.PlcCode;
             thisdto.DevNames = plc.PlcName;
             thisdto.PtReadonly = PtReadonly;
-            // 新点位未填的文本字段存为空串
-            PlcPoint point = ID > 0 ? BaseDataLib.syscontext.Queryable<PlcPoint>().Where(x => x.Id == ID).First() : new PlcPoint()
-            {
-                PtGroup = "", PtGroupTwo = "", PtDataType = "", Remarks = "", FormulaJX = "", RemarksJX = "", FormulaFK = "", RemarksFK = "", CreateCondition = "",
-                SimulateMinVal = "", SimulateMaxVal = "", FixedVal = "", SimulateFormula = "", SimulateRegister = "", PtTagAlias = "", ExternalKey = "", ExternalVal = ""
-            };
             JsonConvert.PopulateObject(JsonConvert.SerializeObject(thisdto, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }), point);
             if (ID > 0)
             {
