@@ -93,6 +93,7 @@ namespace DataGateWay
                         pSpaceNetDto.IP = "localhost";
                         pSpaceNetDto.LoginName = "admin";
                         pSpaceNetDto.PassWord = "admin888";
+                        pSpaceNetDto.DataFormat = "ABCD";
                         propertyGrid1.SelectedObject = pSpaceNetDto;
                         this.Text = "新增" + PlcType + "设备";
 

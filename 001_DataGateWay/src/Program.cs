@@ -16,7 +16,7 @@ namespace DataGateWay
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             BaseDataLib.InitSqlData("DataGateWay");
-            BaseDataLib.syscontext.CodeFirst.InitTables(typeof(ProcessList), typeof(PlcList), typeof(PlcPoint));
+            BaseDataLib.syscontext.CodeFirst.InitTables(typeof(ProcessList), typeof(PlcList), typeof(PlcPoint), typeof(PlcMsg), typeof(PlcPointEvent), typeof(DbConfig), typeof(AutoTask));
             foreach (Result res in new[] { BaseDataLib.GetSystemInfo(), BaseDataLib.InitPlc() })
             {
                 if (!res.Success)

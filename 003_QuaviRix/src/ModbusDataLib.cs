@@ -400,8 +400,8 @@ namespace QuaviRix
                         var pt = ThisPointData[k];
                         string data = ModbusDataLib.ReadMultiPoint(bytes, thisPlc, pt);
                         pt.PtVal = data;//赋实时值
-                        // Called once per point, after PtVal holds the new value.
-                        action(thisPlc, pt, dt,IsRedisStore);
+                        // Called, when given, once per point, after PtVal holds the new value.
+                        action?.Invoke(thisPlc, pt, dt,IsRedisStore);
                     }
                     result.Success = true;
                     result.msg = "通道【" + thisPlc.PlcName + "】生成成功！";

@@ -118,7 +118,7 @@ namespace QuaviRix
                             fieldName = "description";
                             break;
                         case "DisplayNameAttribute":
-                            fieldName = "_displayName";
+                            fieldName = "displayName";
                             break;
                         case "ReadOnlyAttribute":
                             fieldName = "isreadonly";

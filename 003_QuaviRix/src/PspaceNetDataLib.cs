@@ -148,9 +148,9 @@ namespace QuaviRix
                     foreach (TagValue item in rds)
                     {
                         wp = item;
-                        // A tag is matched to the first point whose AddressStart equals its TagId.
-                        // Tags with no point are skipped.
-                        PlcPoint pp = BaseDataLib.ListPoint.Find(x => x.AddressStart == (long)item.TagId);
+                        // A tag is matched to the first point of this channel whose AddressStart
+                        // equals its TagId. Tags with no point are skipped.
+                        PlcPoint pp = BaseDataLib.ListPoint.Find(x => x.DevId == thisPlc.Id && x.AddressStart == (long)item.TagId);
                         if (pp != null)
                         {
                             if (item.Value == null)

@@ -318,8 +318,8 @@ namespace QuaviRix
                         PlcPoint pt = list2[i];
                         string message = ModbusDataLib.ReadMultiPoint(totalBytes, thisPlc, pt);
                         pt.PtVal = message;                       
-                        // Each point is handed to action right after its PtVal is set.
-                        action(thisPlc, pt, dt, IsRedisStore);
+                        // Each point is handed to action, when given, right after its PtVal is set.
+                        action?.Invoke(thisPlc, pt, dt, IsRedisStore);
                     }
                     result.Success = true;
                     result.msg = "通道【" + thisPlc.PlcName + "】生成成功！";

@@ -282,7 +282,7 @@ namespace QuaviRix
             for (int i = 0; i < s.Length; i++)
             {
                 // 加密后是一个字节类型的数组，将每一个元素拼接出来是我们需要的密码
-                pwd = pwd + s[i].ToString("X");
+                pwd = pwd + s[i].ToString("X2");
 
             }
             return pwd;

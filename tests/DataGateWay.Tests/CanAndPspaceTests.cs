@@ -75,7 +75,12 @@ namespace DataGateWay.Tests
             string Info(string password) => JsonConvert.SerializeObject(new PlcpSpaceNet { IP = server, LoginName = "admin", PassWord = password });
             PlcList wrong = Gateway.AddChannel("P0", "pSpace6.Net", Info("bad"));
             PlcList plc = Gateway.AddChannel("P1", "pSpace6.Net", Info("admin888"));
-            Gateway.Insert(Gateway.Point(plc.Id, "P11", "float", 1), Gateway.Point(plc.Id, "P12", "string", 2), Gateway.Point(plc.Id, "P13", "string", 3));
+            PlcList beside = Gateway.AddChannel("M1", "ModBus-TCP", "{\"IP\":\"localhost\",\"Port\":502,\"StationNum\":1}");
+            PlcPoint[] points = { Gateway.Point(plc.Id, "P11", "float", 1), Gateway.Point(plc.Id, "P12", "string", 2), Gateway.Point(plc.Id, "P13", "string", 3) };
+            Array.ForEach(points, x => x.DevCode = "P1");
+            // The Modbus point at tag 1's address is listed first (its DevCode sorts first).
+            Gateway.Insert(Gateway.Point(beside.Id, "M11", "int", 1));
+            Gateway.Insert(points);
             BaseDataLib.InitPoint(0);
 
             Assert.False(PspaceNetDataLib.ConnectChannel(wrong).Success);
@@ -85,8 +90,8 @@ namespace DataGateWay.Tests
             Result read = await PspaceNetDataLib.ReadData(plc, now);
 
             Assert.True(read.Success, read.msg);
-            Assert.Equal(new[] { "12.5", "on", "" }, BaseDataLib.ListPoint.Select(x => x.PtVal));
-            Assert.Equal("2026-12-15 08:00:01.25", BaseDataLib.ListPoint[0].PtDateTime);
+            Assert.Equal(new[] { null, "12.5", "on", "" }, BaseDataLib.ListPoint.Select(x => x.PtVal));
+            Assert.Equal("2026-12-15 08:00:01.25", BaseDataLib.ListPoint[1].PtDateTime);
             Assert.True(PspaceNetDataLib.CloseChannel(plc).Success);
             Assert.Null(BaseDataLib.ListPlc[1].PlcClient);
             File.Delete(server);

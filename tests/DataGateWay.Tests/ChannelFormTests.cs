@@ -32,7 +32,7 @@ namespace DataGateWay.Tests
         {
             Gateway.Open();
 
-            Assert.True(Save<PlcpSpaceNetDto>(new PlcAdd(0, "pSpace6.Net"), d => (d.PlcCode, d.PlcName, d.DataFormat) = ("PS", "pSpace", "ABCD")));
+            Assert.True(Save<PlcpSpaceNetDto>(new PlcAdd(0, "pSpace6.Net"), d => (d.PlcCode, d.PlcName) = ("PS", "pSpace")));
             Assert.True(Save<PlcModBusTCPDto>(new PlcAdd(0, "ModBus-TCP"), d => (d.PlcCode, d.PlcName) = ("MT", "TCP")));
             Assert.True(Save<PlcModBusRTUDto>(new PlcAdd(0, "ModBus-RTU"), d => (d.PlcCode, d.PlcName, d.PortName, d.StopBits, d.Parity) = ("MR", "RTU", "/dev/ttyS1", 1, "偶")));
             string offered = new PlcCanDto.DevTypeItem().GetStandardValues(null).Cast<string>().Single(x => x.Contains("9221"));

@@ -146,7 +146,7 @@ namespace DataGateWay.Tests
 
             Assert.True(res.Success, res.msg);
             Assert.Equal((1, first.PlcClient), (BaseDataLib.ListPlc[1].States, BaseDataLib.ListPlc[1].PlcClient));
-            Result read = await ModbusDataLib.ReadData(BaseDataLib.ListPlc[1], DateTime.Now, false, (p, pt, dt, s) => { });
+            Result read = await ModbusDataLib.ReadData(BaseDataLib.ListPlc[1], DateTime.Now, false);
             Assert.True(read.Success, read.msg);
             Assert.Equal("305419896", BaseDataLib.ListPoint[0].PtVal);
             Assert.True(ModbusDataLib.CloseChannel(first).Success);
@@ -162,7 +162,7 @@ namespace DataGateWay.Tests
             BaseDataLib.ListMsg = new List<PlcMsg> { new PlcMsg { Id = plc.Id, startIndex = "0", LenMsg = 4 }, new PlcMsg { Id = plc.Id, startIndex = "100", LenMsg = 6 } };
 
             Assert.True((await S7DataLib.ConnectionModbusTcpNet(plc)).Success);
-            Result read = await S7DataLib.ReadData(plc, DateTime.Now, false, (p, pt, dt, s) => { });
+            Result read = await S7DataLib.ReadData(plc, DateTime.Now, false);
             string written = await S7DataLib.PlcWrite(plc, "310", "ushort", "65535");
 
             Assert.True(read.Success, read.msg);

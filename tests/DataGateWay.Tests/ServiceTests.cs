@@ -183,7 +183,7 @@ namespace DataGateWay.Tests
             Result des = SecretkeyLib.EncryptByDES("2026-12-31");
             Assert.Matches("^[0-9A-F]+$", des.data);
             Assert.Equal("2026-12-31", SecretkeyLib.DecryptByDES(des.data).data);
-            Assert.Equal("90150983CD24FB0D6963F7D28E17F72", SecretkeyLib.Encrypt32ByMD5("abc"));
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", SecretkeyLib.Encrypt32ByMD5("abc"));
             Assert.Equal("3CD24FB0D6963F7D", SecretkeyLib.Encrypt16ByMD5("abc"));
             Assert.Equal("kAFQmDzST7DWlj99KOF/cg==", SecretkeyLib.Encrypt64ByMD5("abc"));
             Directory.Delete(folder, true);
