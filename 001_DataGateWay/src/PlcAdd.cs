@@ -81,7 +81,7 @@ namespace DataGateWay
                         // Enum.GetName gives null if no member has that value.
                         pSpaceNetDto.DataSources = Enum.GetName(typeof(DataSource), int.Parse(thisplc.DataSources ));
                         propertyGrid1.SelectedObject = pSpaceNetDto;
-                        this.Text = PlcType + "设备修改";
+                        this.Text = thisplc.PlcType + "设备修改";
                     }
                     else
                     {
@@ -110,7 +110,7 @@ namespace DataGateWay
                         ModBusTCPDto = JsonConvert.DeserializeObject<PlcModBusTCPDto>(jsonstr);
                         ModBusTCPDto.DataSources = Enum.GetName(typeof(DataSource), int.Parse(thisplc.DataSources));
                         propertyGrid1.SelectedObject = ModBusTCPDto;
-                        this.Text = PlcType + "设备修改";
+                        this.Text = thisplc.PlcType + "设备修改";
                     }
                     else
                     {
@@ -138,7 +138,7 @@ namespace DataGateWay
                         ModBusRTUDto = JsonConvert.DeserializeObject<PlcModBusRTUDto>(jsonstr);
                         ModBusRTUDto.DataSources = Enum.GetName(typeof(DataSource), int.Parse(thisplc.DataSources));
                         propertyGrid1.SelectedObject = ModBusRTUDto;
-                        this.Text = PlcType + "设备修改";
+                        this.Text = thisplc.PlcType + "设备修改";
                     }
                     else
                     {
@@ -172,7 +172,7 @@ namespace DataGateWay
                         canDto.FilteringWay = Enum.GetName(typeof(DeviceFilteringWay), int.Parse(canDto.FilteringWay));
                         canDto.RunMode = Enum.GetName(typeof(DeviceRunMode), int.Parse(canDto.RunMode));
                         propertyGrid1.SelectedObject = canDto;
-                        this.Text = PlcType + "设备修改";
+                        this.Text = thisplc.PlcType + "设备修改";
                     }
                     else
                     {
@@ -203,7 +203,7 @@ namespace DataGateWay
                         mQTTDto = JsonConvert.DeserializeObject<PlcMQTTDto>(jsonstr);
                         mQTTDto.DataSources = Enum.GetName(typeof(DataSource), int.Parse(thisplc.DataSources));
                         propertyGrid1.SelectedObject = mQTTDto;
-                        this.Text = PlcType + "设备修改";
+                        this.Text = thisplc.PlcType + "设备修改";
                     }
                     else
                     {
@@ -255,6 +255,8 @@ namespace DataGateWay
             // Serializing the grid object and deserializing it again gives a typed copy for each
             // check. The normalising below changes that copy, not the object the grid still shows.
             string jsonstr = JsonConvert.SerializeObject(propertyGrid1.SelectedObject);
+            // The code before this save, which the copy below overwrites on thisplc.
+            string oldPlcCode = thisplc.PlcCode;
             // This pass only enforces a non-empty PlcCode. The type-specific checks follow in the
             // second switch.
             switch (thisplc.PlcType)
@@ -514,63 +516,71 @@ namespace DataGateWay
 
 
 
-            // The point rename, the device update and the insert are meant to commit together at
-            // CommitTran.
+            // The point rename, the device update and the insert commit together at CommitTran,
+            // or are rolled back together when one of them throws.
             BaseDataLib.syscontext.Ado.BeginTran();
-            if (thisplc.Id > 0)
+            try
             {
-                //全部点位同时修改
-                BaseDataLib.syscontext.Updateable(BaseDataLib.syscontext.Queryable<PlcPoint>().Where(a => a.DevId == thisplc.Id).ToList()).ReSetValue(x =>
+                if (thisplc.Id > 0)
                 {
-                    x.DevCode = thisplc.PlcCode;
-                    x.DevNames = thisplc.PlcName;
-                }).ExecuteCommandAsync();
-                if (thisplc.PlcCode != thisplc.PlcCode)
-                {
-                    if (BaseDataLib.syscontext.DbMaintenance.IsAnyTable(thisplc.PlcCode, true))
+                    //全部点位同时修改
+                    BaseDataLib.syscontext.Updateable(BaseDataLib.syscontext.Queryable<PlcPoint>().Where(a => a.DevId == thisplc.Id).ToList()).ReSetValue(x =>
                     {
-                        BaseDataLib.syscontext.DbMaintenance.RenameTable(thisplc.PlcCode, thisplc.PlcCode);
+                        x.DevCode = thisplc.PlcCode;
+                        x.DevNames = thisplc.PlcName;
+                    }).ExecuteCommand();
+                    if (oldPlcCode != thisplc.PlcCode)
+                    {
+                        if (BaseDataLib.syscontext.DbMaintenance.IsAnyTable(oldPlcCode, true))
+                        {
+                            BaseDataLib.syscontext.DbMaintenance.RenameTable(oldPlcCode, thisplc.PlcCode);
+                        }
                     }
-                }
 
-                //修改设备
-                var ListPlcc = BaseDataLib.ListPlc.Where(t => t.PlcTag == thisplc.PlcTag && t.Id == t.MainId && t.Id != thisplc.Id).ToList();
-                if (ListPlcc.Count > 0)
-                {
-                    thisplc.MainId = ListPlcc[0].Id;
+                    //修改设备
+                    var ListPlcc = BaseDataLib.ListPlc.Where(t => t.PlcTag == thisplc.PlcTag && t.Id == t.MainId && t.Id != thisplc.Id).ToList();
+                    if (ListPlcc.Count > 0)
+                    {
+                        thisplc.MainId = ListPlcc[0].Id;
+                    }
+                    else
+                    {
+                        //没有重复数据
+                        thisplc.MainId = thisplc.Id;
+                    }
+                    BaseDataLib.syscontext.Updateable(thisplc).ExecuteCommand();
                 }
                 else
                 {
-                    //没有重复数据
-                    thisplc.MainId = thisplc.Id;
+                    //新增
+                    PlcList newplc = BaseDataLib.syscontext.Insertable(thisplc).ExecuteReturnEntity();
+                    // This looks for an existing main device on the same connection so the new row can
+                    // share it.
+                    var ListPlcc = BaseDataLib.syscontext.Queryable<PlcList>().Where(t => t.PlcTag == thisplc.PlcTag && t.Id == t.MainId).ToList();
+                    if (ListPlcc.Count > 0)
+                    {
+                        thisplc.MainId = ListPlcc[0].Id;
+                    }
+                    else
+                    {
+                        //没有重复数据
+                        thisplc.MainId = newplc.Id;
+                    }
+                    BaseDataLib.syscontext.Updateable(newplc).ExecuteCommand();
+
+                    thisplc = newplc;
+                    // The count is taken before the add at the end. With 5 cached devices, the new one
+                    // gets IndexID 6 and sorts last.
+                    thisplc.IndexID = BaseDataLib.ListPlc.Count+1;
+
                 }
-                BaseDataLib.syscontext.Updateable(thisplc).ExecuteCommandAsync();
+                BaseDataLib.syscontext.Ado.CommitTran();
             }
-            else
+            catch
             {
-                //新增
-                PlcList newplc = BaseDataLib.syscontext.Insertable(thisplc).ExecuteReturnEntity();
-                // This looks for an existing main device on the same connection so the new row can
-                // share it.
-                var ListPlcc = BaseDataLib.syscontext.Queryable<PlcList>().Where(t => t.PlcTag == thisplc.PlcTag && t.Id == t.MainId).ToList();
-                if (ListPlcc.Count > 0)
-                {
-                    thisplc.MainId = ListPlcc[0].Id;
-                }
-                else
-                {
-                    //没有重复数据
-                    thisplc.MainId = newplc.Id;
-                }
-                BaseDataLib.syscontext.Updateable(newplc).ExecuteCommandAsync();
-
-                thisplc = newplc;
-                // The count is taken before the add at the end. With 5 cached devices, the new one
-                // gets IndexID 6 and sorts last.
-                thisplc.IndexID = BaseDataLib.ListPlc.Count+1;
-
+                BaseDataLib.syscontext.Ado.RollbackTran();
+                throw;
             }
-            BaseDataLib.syscontext.Ado.CommitTran();
             // Refresh the cache. The old entry with this Id is removed before the saved one is
             // added, so each Id appears once. Re-sorting by IndexID keeps the display order.
             BaseDataLib.ListPlc = BaseDataLib.ListPlc.FindAll(x => x.Id != thisplc.Id);

@@ -72,7 +72,6 @@ namespace DataGateWay
                     v.SubItems.Add(strlock);
                     listView1.Items.Add(v);
                 }
-                listView1.EndUpdate();
                 // Load passes 0, so the first fill does not count as a change.
                 if (way > 0)
                 {
@@ -82,6 +81,10 @@ namespace DataGateWay
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                listView1.EndUpdate();
             }
         }
         /// <summary>

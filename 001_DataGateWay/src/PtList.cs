@@ -53,8 +53,8 @@ namespace DataGateWay
                     v.SubItems.Add(tempplcpoint[i].PtName);
                     PlcList pl = BaseDataLib.ListPlc.Find(x => x.Id == tempplcpoint[i].DevId);
 
-                    // If the device is not in BaseDataLib.ListPlc, no range cells are added, so
-                    // data type, access and group land in the start, end and length columns.
+                    // If the device is not in BaseDataLib.ListPlc, the three range cells are left
+                    // empty, so data type, access and group stay under their own headers.
                     if (pl != null)
                     {
                         // Can devices show a bit range and all others an address range. The length
@@ -75,6 +75,12 @@ namespace DataGateWay
                             v.SubItems.Add(eb.ToString());
                             v.SubItems.Add((eb - stb + 1).ToString());
                         }
+                    }
+                    else
+                    {
+                        v.SubItems.Add("");
+                        v.SubItems.Add("");
+                        v.SubItems.Add("");
                     }
 
                     v.SubItems.Add(tempplcpoint[i].PtDataType);

@@ -212,11 +212,19 @@ namespace SqlSugar
             }
         }
 
-        internal void CommitTran()
+        /// <summary>Commits, or rolls back, the open transaction and releases its connection.</summary>
+        internal void EndTran(bool commit)
         {
             lock (sync)
             {
-                transaction.Commit();
+                if (commit)
+                {
+                    transaction.Commit();
+                }
+                else
+                {
+                    transaction.Rollback();
+                }
                 tranConnection.Dispose();
                 transaction = null;
                 tranConnection = null;
@@ -315,7 +323,12 @@ namespace SqlSugar
 
         public void CommitTran()
         {
-            client.CommitTran();
+            client.EndTran(true);
+        }
+
+        public void RollbackTran()
+        {
+            client.EndTran(false);
         }
     }
 
