@@ -159,7 +159,7 @@ namespace QuaroZo
                 return true;
             }
         }
-        public class DevIndexItem : StringConverter
+        public class DevIndexItem : Int32Converter
         {
             public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
             {
@@ -167,7 +167,7 @@ namespace QuaroZo
             }
             public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
             {
-                return new StandardValuesCollection(new string[] { "0", "1", "2", "3", "4" });
+                return new StandardValuesCollection(new int[] { 0, 1, 2, 3, 4 });
             }
             public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
             {

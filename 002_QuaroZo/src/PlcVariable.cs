@@ -33,7 +33,7 @@ namespace QuaroZo
         /// <summary>
         /// 测点最后属性编辑时间
         /// </summary>
-        [SqlSugar.SugarColumn(ColumnDataType = "datatime")]
+        [SqlSugar.SugarColumn(ColumnDataType = "datetime")]
         public DateTime LastEditTime { get; set; }
     }
 }

@@ -36,7 +36,7 @@ namespace QuaroZo
         /// <summary>
         /// 最后修改时间
         /// </summary>
-        [SugarColumn(ColumnDataType = "datatime")]
+        [SugarColumn(ColumnDataType = "datetime")]
         public DateTime LastEditTime { get; set; }
     }
 

@@ -36,13 +36,19 @@ namespace DataGateWay.Tests
             Assert.True(Save<PlcModBusTCPDto>(new PlcAdd(0, "ModBus-TCP"), d => (d.PlcCode, d.PlcName) = ("MT", "TCP")));
             Assert.True(Save<PlcModBusRTUDto>(new PlcAdd(0, "ModBus-RTU"), d => (d.PlcCode, d.PlcName, d.PortName, d.StopBits, d.Parity) = ("MR", "RTU", "/dev/ttyS1", 1, "偶")));
             string offered = new PlcCanDto.DevTypeItem().GetStandardValues(null).Cast<string>().Single(x => x.Contains("9221"));
-            Assert.True(Save<PlcCanDto>(new PlcAdd(0, "Can"), d => (d.PlcCode, d.PlcName, d.DevType) = ("CN", "CAN", offered)));
+            Assert.True(Save<PlcCanDto>(new PlcAdd(0, "Can"), d =>
+            {
+                (d.PlcCode, d.PlcName, d.DevType) = ("CN", "CAN", offered);
+                // As the grid sets a value picked from the dropdown: through the property's converter.
+                PropertyDescriptor canIndex = TypeDescriptor.GetProperties(d)["CanIndex"];
+                canIndex.SetValue(d, canIndex.Converter.ConvertFromString(canIndex.Converter.GetStandardValues().Cast<object>().ElementAt(1).ToString()));
+            }));
             Assert.True(Save<PlcMQTTDto>(new PlcAdd(0, "MQTT"), d => (d.PlcCode, d.PlcName, d.SubTopic) = ("MQ", "MQTT", "a,b")));
 
             Assert.Equal(("localhost", "{\"IP\":\"localhost\",\"Port\":0,\"LoginName\":\"admin\",\"PassWord\":\"admin888\"}", "ABCD"), (Stored("PS").PlcTag, Stored("PS").PlcInfo, Stored("PS").DataFormat));
             Assert.Equal("127.0.0.1:502 ＞ 1", Stored("MT").PlcTag);
             Assert.Equal(("/dev/ttyS1:9600", 2), (Stored("MR").PlcTag, (int)JObject.Parse(Stored("MR").PlcInfo)["Parity"]));
-            Assert.Equal(("VCI_PCIE_9221:500Kbps", "24", "1"), (Stored("CN").PlcTag, (string)JObject.Parse(Stored("CN").PlcInfo)["DevType"], (string)JObject.Parse(Stored("CN").PlcInfo)["FilteringWay"]));
+            Assert.Equal(("VCI_PCIE_9221:500Kbps", "24", "1", 1), (Stored("CN").PlcTag, (string)JObject.Parse(Stored("CN").PlcInfo)["DevType"], (string)JObject.Parse(Stored("CN").PlcInfo)["FilteringWay"], (int)JObject.Parse(Stored("CN").PlcInfo)["CanIndex"]));
             Assert.Equal(("127.0.0.1:1883", "a,b"), (Stored("MQ").PlcTag, (string)JObject.Parse(Stored("MQ").PlcInfo)["SubTopic"]));
             Assert.All(BaseDataLib.syscontext.Queryable<PlcList>().ToList(), x => Assert.Equal(("0", x.Id), (x.DataSources, x.MainId)));
             Assert.Equal(new[] { "PS", "MT", "MR", "CN", "MQ" }, BaseDataLib.ListPlc.Select(x => x.PlcCode));

@@ -126,7 +126,7 @@ namespace DataGateWay.Tests
         public void CreatesDataTablesTheirListRowsAndMissingColumns(DbConfig config)
         {
             SqlSugarScope db = new Dbcontext().GetDbcontext(config);
-            db.CodeFirst.InitTables(typeof(TableNameList));
+            db.CodeFirst.InitTables(typeof(TableNameList), typeof(PlcVariable), typeof(PlcVariableDW));
             string table = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
             Result first = BaseCommLib.CheckTable(db, CheckMessage(table));
