@@ -204,9 +204,8 @@ namespace QuaviRix
                         x.IsSingle = false;
                         x.ExecuteTime = x.ExecuteTime.Replace("：", ":");
                         string[] strDateArr = x.ExecuteTime.Split(':');
-                        if (strDateArr.Length == 3)
+                        if (strDateArr.Length == 3 && TimeSpan.TryParse(x.ExecuteTime, out TimeSpan timeSpan))
                         {
-                            TimeSpan timeSpan = TimeSpan.Parse(x.ExecuteTime);
                             x.timeSpan = timeSpan;
                         }
                         else

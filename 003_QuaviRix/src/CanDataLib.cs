@@ -309,7 +309,7 @@ namespace QuaviRix
                 // SizeOf an int is 4, matching the WriteInt32 below.
                 IntPtr pWriteStrBufTmp = Marshal.AllocHGlobal(Marshal.SizeOf(nTmpBaud));
                 Marshal.WriteInt32(pWriteStrBufTmp, nTmpBaud);
-                Device.VCI_SetReference(DevType, 0, 0, 0, pWriteStrBufTmp);
+                Device.VCI_SetReference(DevType, DevIndex, CanIndex, 0, pWriteStrBufTmp);
              
                 VCI_INIT_CONFIG config = new VCI_INIT_CONFIG();
                 // CheckCode and MaskCode are hex text, and the "0x" prefix is optional.
@@ -424,6 +424,11 @@ namespace QuaviRix
                         uint WaitTime = 50;
                         IntPtr pReceiveStr1 = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(VCI_CAN_OBJ)) * (int)WaitTime);
                         nRetLen = Device.VCI_Receive(DevType, DevIndex, CanIndex, pReceiveStr1, WaitTime, 1000);
+                        // The adapter reports an error as 0xFFFFFFFF, not as a frame count.
+                        if (nRetLen == 0xFFFFFFFF)
+                        {
+                            throw new Exception("接收数据失败！");
+                        }
                         for (uint i = 0; i < nRetLen; i++)
                         {
                             // Frame i begins i × SizeOf(VCI_CAN_OBJ) bytes into the buffer.

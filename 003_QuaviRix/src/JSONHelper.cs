@@ -29,10 +29,10 @@ namespace QuaviRix
             catch (Exception ex)
             {
                 // Any failure, such as a missing file, key or unconvertible value, falls back to
-                // the string "0" cast to T.
+                // the string "0" when T takes a string, and to default(T), such as 0, otherwise.
                 string msg = ex.Message;
                 object dy = "0";
-                return (T)dy;
+                return dy is T ? (T)dy : default(T);
             }
         }
         /// <summary>

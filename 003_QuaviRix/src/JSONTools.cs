@@ -88,7 +88,9 @@ namespace QuaviRix
                     // Path.
                     if (index != null && currentPath.Substring(currentPath.Length - 1) != "]")
                     {
-                        newPath = newPath.Replace($"[{index}]", "[*]");
+                        // Only the innermost array's index, the last one in the path, becomes [*].
+                        int at = newPath.LastIndexOf($"[{index}]");
+                        newPath = newPath.Substring(0, at) + "[*]" + newPath.Substring(at + $"[{index}]".Length);
                     }
                     else
                     {

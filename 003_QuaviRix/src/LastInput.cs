@@ -21,7 +21,8 @@ namespace QuaviRix
             LASTINPUTINFO vLastInputInfo = new LASTINPUTINFO();
             vLastInputInfo.cbSize = System.Runtime.InteropServices.Marshal.SizeOf(vLastInputInfo);
             if (!GetLastInputInfo(ref vLastInputInfo)) return 0;
-            else return Environment.TickCount - (long)vLastInputInfo.dwTime;
+            // Both counts wrap, so the difference is taken in 32-bit unsigned milliseconds.
+            else return unchecked((uint)Environment.TickCount - vLastInputInfo.dwTime);
         }
     }
 }

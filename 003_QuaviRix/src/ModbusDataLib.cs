@@ -169,13 +169,28 @@ namespace QuaviRix
             }
             return result;
         }
+        /// <summary>
+        /// The address prefix, such as "s=2;", that sends a request to this channel's own station:
+        /// RTU channels on one serial port share one client. Other channels need none.
+        /// </summary>
+        private static string Station(PlcList thisPlc)
+        {
+            return thisPlc.PlcType == "ModBus-RTU" ? "s=" + Convert.ToString(JObject.Parse(thisPlc.PlcInfo)["StationNum"]) + ";" : "";
+        }
+        /// <summary>
+        /// The value read as text, or an empty string when the read failed.
+        /// </summary>
+        internal static string ReadText<T>(OperateResult<T> read)
+        {
+            return read.IsSuccess ? read.Content.ToString() : "";
+        }
         private static void SetStates(PlcList list)
         {
             try
             {
                 // Several RTU stations can share one serial port, so every channel with the same
                 // PortName takes this channel's state and client. Opening or closing one of them
-                // changes them all.
+                // changes them all. Each request names its channel's station (see Station).
                 if(list.PlcType== "ModBus-RTU")//为串口的时候
                 {
                     JObject jObject = JObject.Parse(list.PlcInfo); //需要转换成Json类型的数据
@@ -217,41 +232,43 @@ namespace QuaviRix
         public async Task<string> ReadSinglePointAsync(PlcList thisPlc, string Address, string PtDataType)
         {
             string result = "";
-            // Returns an empty string when there is no open client or the type name is unknown.
+            // Returns an empty string when there is no open client, the read fails or the type
+            // name is unknown.
             if (thisPlc.readWriteNet != null)
             {
+                Address = Station(thisPlc) + Address;
                 switch (PtDataType)
                 {
                     case "int":
-                        result = (await thisPlc.readWriteNet.ReadInt32Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadInt32Async(Address));
                         break;
                     case "short":
-                        result = (await thisPlc.readWriteNet.ReadInt16Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadInt16Async(Address));
                         break;
                     case "long":
-                        result = (await thisPlc.readWriteNet.ReadInt64Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadInt64Async(Address));
                         break;
                     case "uint":
-                        result = (await thisPlc.readWriteNet.ReadUInt32Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadUInt32Async(Address));
                         break;
                     case "ulong":
-                        result = (await thisPlc.readWriteNet.ReadUInt64Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadUInt64Async(Address));
                         break;
                     case "ushort":
-                        result = (await thisPlc.readWriteNet.ReadUInt16Async(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadUInt16Async(Address));
                         break;
                     case "float":
-                        result = (await thisPlc.readWriteNet.ReadFloatAsync(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadFloatAsync(Address));
                         break;
                     case "double":
-                        result = (await thisPlc.readWriteNet.ReadDoubleAsync(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadDoubleAsync(Address));
                         break;
                     case "string":
                         // Reads a fixed length of 10 and strips the NUL padding.
-                        result = (await thisPlc.readWriteNet.ReadStringAsync(Address, 10, System.Text.Encoding.UTF8)).Content.ToString().Replace("\0", "");//存储IP地址等字符串
+                        result = ReadText(await thisPlc.readWriteNet.ReadStringAsync(Address, 10, System.Text.Encoding.UTF8)).Replace("\0", "");//存储IP地址等字符串
                         break;
                     case "bool":
-                        result = (await thisPlc.readWriteNet.ReadBoolAsync(Address)).Content.ToString();
+                        result = ReadText(await thisPlc.readWriteNet.ReadBoolAsync(Address));
                         break;
                 }
             }
@@ -309,7 +326,7 @@ namespace QuaviRix
                 case "bool":
                     // Unlike the other types, bool skips databyte and makes its own synchronous
                     // device read of AddressStart.
-                    value = thisPlc.readWriteNet.ReadBool(pt.AddressStart.ToString()).Content.ToString() ?? "";
+                    value = ReadText(thisPlc.readWriteNet.ReadBool(Station(thisPlc) + pt.AddressStart.ToString()));
                     break;
                 case "bit":
                     // Only counts of 2, 4 or 8 select a branch below; any other count leaves value
@@ -373,7 +390,7 @@ namespace QuaviRix
                     int Count = 0;
                     foreach (var item in SameIdData)
                     {
-                        var res = thisPlc.readWriteNet.Read(item.startIndex, (ushort)item.LenMsg);
+                        var res = thisPlc.readWriteNet.Read(Station(thisPlc) + item.startIndex, (ushort)item.LenMsg);
                         // Any failed block ends the whole pass with Success false, and no point
                         // values are updated for this channel.
                         if (res.IsSuccess)
@@ -459,7 +476,7 @@ namespace QuaviRix
                 // Parse and Convert failures, such as "70000" for short (OverflowException) or
                 // text for int, are caught and returned as code 404. float.Parse and double.Parse
                 // follow the current culture's decimal separator.
-                var address = thispt.AddressStart.ToString();
+                var address = Station(thisPlc) + thispt.AddressStart.ToString();
                 switch (thispt.PtDataType)
                 {
                     case "int":
@@ -495,7 +512,7 @@ namespace QuaviRix
                         result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToBoolean(value));
                         break;
                     case "bit":
-                        string realAddress = thispt.AddressStart.ToString();
+                        string realAddress = Station(thisPlc) + thispt.AddressStart.ToString();
                         // Uses the same bit-to-byte mapping as PlcWrite, but the register is
                         // AddressStart rather than a dotted string. BitStart 3 selects byte 1, bit
                         // 3, and BitStart 12 selects byte 0, bit 4.
@@ -549,6 +566,7 @@ namespace QuaviRix
             {
                 // As with PlcWriteByTag, any parse failure or exception ends in the catch with
                 // code 404 and the exception message.
+                address = Station(thisPlc) + address;
                 OperateResult result = null;
                 switch (PtDataType)
                 {

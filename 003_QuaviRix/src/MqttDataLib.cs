@@ -221,7 +221,8 @@ namespace QuaviRix
             }
             catch (Exception ee)
             {
-
+                // The rest of this message is dropped, and the error is written out with its topic.
+                Console.WriteLine($"MQTT消息[{topic}]处理错误：{ee.Message}");
             }
         }
     }

@@ -10,10 +10,9 @@ namespace QuaviRix
     public class RedisLib
     {
         /// <summary>
-        /// Static, so it is shared by every instance; a reconnect uses whichever connection string
-        /// the most recently constructed instance stored.
+        /// This instance's own connection string, which a reconnect uses again.
         /// </summary>
-        static string ConnectionString = "";
+        string ConnectionString = "";
         volatile IConnectionMultiplexer _connection;
         IDatabase _db;
         readonly object _lock = new object();
@@ -51,6 +50,8 @@ namespace QuaviRix
                 }
 
                 _connection = ConnectionMultiplexer.Connect(ConnectionString);
+                // The database chosen before now lies on the new connection.
+                _db = _connection.GetDatabase(_db == null ? -1 : _db.Database);
             }
 
             return _connection;
@@ -145,7 +146,7 @@ namespace QuaviRix
             {
                 return _db.SortedSetAddAsync(redisKey, member, score);
             }
-            catch { return new Task<bool>(() => { return false; }); }
+            catch { return Task.FromResult(false); }
         }
 
         public bool ZSAdd(string redisKey, string member, double score)

@@ -167,7 +167,8 @@ namespace QuaviRix
             // A gzip-compressed response body is decompressed before it is read.
             req.AutomaticDecompression = DecompressionMethods.GZip;
             req.Accept = Accept;
-            req.ContentType = "application/json; charset=UTF-8";
+            // The body is always UTF-8 text, whatever ContentType names.
+            req.ContentType = ContentType + "; charset=UTF-8";
             req.ContentLength = bPara.Length;
             // At most one redirect is followed; a second one raises WebException.
             req.MaximumAutomaticRedirections = 1;

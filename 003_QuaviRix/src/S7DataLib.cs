@@ -152,44 +152,44 @@ namespace QuaviRix
         public async Task<string> ReadSinglePointAsync(PlcList thisPlc, string Address, string PtDataType)
         {
             string message = "";
-            // Returns an empty string when the channel is not connected or PtDataType is not one
-            // of the listed types.
+            // Returns an empty string when the channel is not connected, the read fails or
+            // PtDataType is not one of the listed types.
             if (thisPlc.readWriteNet != null)
             {               
                 switch (PtDataType)
                 {
                     case "int":
-                        message = (await thisPlc.readWriteNet.ReadInt32Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt32Async(Address));
                         break;
                     case "short":
-                        message = (await thisPlc.readWriteNet.ReadInt16Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt16Async(Address));
                         break;
                     case "long":
-                        message = (await thisPlc.readWriteNet.ReadInt64Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt64Async(Address));
                         break;
                     case "uint":
-                        message = (await thisPlc.readWriteNet.ReadUInt32Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt32Async(Address));
                         break;
                     case "ulong":
-                        message = (await thisPlc.readWriteNet.ReadUInt64Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt64Async(Address));
                         break;
                     case "ushort":
-                        message = (await thisPlc.readWriteNet.ReadUInt16Async(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt16Async(Address));
                         break;
                     case "float":
-                        message = (await thisPlc.readWriteNet.ReadFloatAsync(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadFloatAsync(Address));
                         break;
                     case "double":
-                        message = (await thisPlc.readWriteNet.ReadDoubleAsync(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadDoubleAsync(Address));
                         break;
                     case "string":                       
                             // Reads with a length of 10 and strips the NUL padding from the
                             // decoded text.
-                            message = (await thisPlc.readWriteNet.ReadStringAsync(Address, (ushort)10, Encoding.UTF8)).Content.ToString()
+                            message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadStringAsync(Address, (ushort)10, Encoding.UTF8))
                                .Replace("\0", "");
                         break;
                     case "bool":
-                        message = (await thisPlc.readWriteNet.ReadBoolAsync(Address)).Content.ToString();
+                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadBoolAsync(Address));
                         break;
                 }
             }
@@ -262,9 +262,9 @@ namespace QuaviRix
                     break;
                 case "bool":                   
                     // Unlike the other types, this reads the device directly at AddressStart
-                    // instead of taking bytes from databyte.
-                    bool flag3 = thisPlc.readWriteNet.ReadBool(pt.AddressStart.ToString()).Content;
-                    message = flag3.ToString();
+                    // instead of taking bytes from databyte. A failed read gives an empty string.
+                    OperateResult<bool> flag3 = thisPlc.readWriteNet.ReadBool(pt.AddressStart.ToString());
+                    message = ModbusDataLib.ReadText(flag3);
                     if (message == null)
                     {
                         message = "";

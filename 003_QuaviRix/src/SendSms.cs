@@ -69,7 +69,7 @@ namespace QuaviRix
         }
         public string BuildWSSEHeader(string appKey, string appSecret)
         {
-            var now = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            var now = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
             var nonce = Guid.NewGuid().ToString().Replace("-", "");
             var bytes = Encoding.UTF8.GetBytes(nonce + now + appSecret);
             byte[] hash = SHA256.Create().ComputeHash(bytes);

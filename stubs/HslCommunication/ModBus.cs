@@ -25,7 +25,8 @@ namespace HslCommunication.ModBus
 
         public DataFormat DataFormat { get; set; } = DataFormat.ABCD;
 
-        internal abstract OperateResult<byte[]> Request(byte[] pdu);
+        /// <summary>The protocol data unit to the station, its answer's data unit back.</summary>
+        internal abstract OperateResult<byte[]> Request(byte station, byte[] pdu);
 
         OperateResult<ushort> Address(string address)
         {
@@ -38,16 +39,21 @@ namespace HslCommunication.ModBus
             return OperateResult.CreateSuccessResult((ushort)register);
         }
 
-        /// <summary>One request for the register or coil at the address plus offset; the answer's data unit.</summary>
+        /// <summary>
+        /// One request for the register or coil at the address plus offset; the answer's data unit.
+        /// An address "s=2;100" goes to station 2, any other to Station.
+        /// </summary>
         OperateResult<byte[]> Send(string address, int offset, byte function, params byte[] data)
         {
+            string prefix = address.Contains(";") ? address.Split(';')[0] : "";
+            byte station = prefix.StartsWith("s=") && byte.TryParse(prefix.Substring(2), out byte number) ? number : Station;
             var start = Address(address);
             if (!start.IsSuccess)
             {
                 return new OperateResult<byte[]>(start.Message);
             }
             byte[] pdu = new[] { function }.Concat(Word(start.Content + offset)).Concat(data).ToArray();
-            var response = Request(pdu);
+            var response = Request(station, pdu);
             if (!response.IsSuccess)
             {
                 return response;
@@ -262,7 +268,7 @@ namespace HslCommunication.ModBus
             return OperateResult.CreateSuccessResult();
         }
 
-        internal override OperateResult<byte[]> Request(byte[] pdu)
+        internal override OperateResult<byte[]> Request(byte station, byte[] pdu)
         {
             lock (sync)
             {
@@ -275,7 +281,7 @@ namespace HslCommunication.ModBus
                     NetworkStream stream = client.GetStream();
                     stream.ReadTimeout = 5000;
                     transaction++;
-                    byte[] header = { (byte)(transaction >> 8), (byte)transaction, 0, 0, (byte)((pdu.Length + 1) >> 8), (byte)(pdu.Length + 1), Station };
+                    byte[] header = { (byte)(transaction >> 8), (byte)transaction, 0, 0, (byte)((pdu.Length + 1) >> 8), (byte)(pdu.Length + 1), station };
                     byte[] frame = header.Concat(pdu).ToArray();
                     stream.Write(frame, 0, frame.Length);
                     byte[] answer = ReadExact(stream, 7);
@@ -360,14 +366,14 @@ namespace HslCommunication.ModBus
             return crc;
         }
 
-        internal override OperateResult<byte[]> Request(byte[] pdu)
+        internal override OperateResult<byte[]> Request(byte station, byte[] pdu)
         {
             lock (sync)
             {
                 try
                 {
                     byte[] frame = new byte[pdu.Length + 3];
-                    frame[0] = Station;
+                    frame[0] = station;
                     pdu.CopyTo(frame, 1);
                     ushort crc = Crc16(frame, pdu.Length + 1);
                     frame[frame.Length - 2] = (byte)crc;

@@ -75,6 +75,7 @@ namespace DataGateWay.Tests
                 new AutoTask { TaskName = "daily", PtTag = "T", PtVal = "1", ExecuteTime = "08：30:00", States = true },
                 new AutoTask { TaskName = "dated", PtTag = "T", PtVal = "2", ExecuteDate = day, ExecuteTime = "10:00", States = true },
                 new AutoTask { TaskName = "short", PtTag = "T", PtVal = "3", ExecuteTime = "08:30", States = true },
+                new AutoTask { TaskName = "badtime", PtTag = "T", PtVal = "6", ExecuteTime = "08:61:00", States = true },
                 new AutoTask { TaskName = "baddate", PtTag = "T", PtVal = "4", ExecuteDate = "2026-13-40", ExecuteTime = "10:00", States = true },
                 new AutoTask { TaskName = "off", PtTag = "T", PtVal = "5", ExecuteTime = "09:00:00", States = false }
             })

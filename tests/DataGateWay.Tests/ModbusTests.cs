@@ -22,7 +22,7 @@ namespace DataGateWay.Tests
 
         string TcpInfo(int port) => "{\"IP\":\"127.0.0.1\",\"Port\":" + port + ",\"StationNum\":1,\"StartWithZero\":true}";
 
-        string RtuInfo() => "{\"PortName\":\"" + devices.Port + "\",\"BaudRate\":9600,\"DataBits\":8,\"StopBits\":1,\"Parity\":0,\"StationNum\":1,\"StartWithZero\":true}";
+        string RtuInfo(int station) => "{\"PortName\":\"" + devices.Port + "\",\"BaudRate\":9600,\"DataBits\":8,\"StopBits\":1,\"Parity\":0,\"StationNum\":" + station + ",\"StartWithZero\":true}";
 
         static PlcPoint Bits(int devId, string tag, int msgStart, int msgEnd, int bitStart, int bitEnd)
         {
@@ -39,7 +39,7 @@ namespace DataGateWay.Tests
             PlcPoint text = Gateway.Point(abcd.Id, "M1S", "string", 101, 104);
             text.MsgStart = 6;
             Gateway.Insert(Gateway.Point(abcd.Id, "M1I", "int", 1), Gateway.Point(abcd.Id, "M1F", "float", 3), Gateway.Point(abcd.Id, "M1H", "short", 5), text,
-                Bits(abcd.Id, "M1B1", 8, 8, 0, 0), Bits(abcd.Id, "M1B2", 9, 10, 24, 31), Gateway.Point(abcd.Id, "M1C", "bool", 5),
+                Bits(abcd.Id, "M1B1", 8, 8, 0, 0), Bits(abcd.Id, "M1B2", 9, 10, 24, 31), Gateway.Point(abcd.Id, "M1C", "bool", 5), Gateway.Point(abcd.Id, "M1X", "bool", 1000),
                 Gateway.Point(cdab.Id, "M2I", "int", 1), Gateway.Point(cdab.Id, "M2F", "float", 3));
             BaseDataLib.InitPoint(0);
             BaseDataLib.ListMsg = new List<PlcMsg>
@@ -66,11 +66,12 @@ namespace DataGateWay.Tests
             Assert.True(read.Success && read2.Success, read.msg + read2.msg);
             var values = BaseDataLib.ListPoint.ToDictionary(x => x.PtTag, x => x.PtVal);
             Assert.Equal(("305419896", "3.5", "-2", "ABCD"), (values["M1I"], values["M1F"], values["M1H"], values["M1S"]));
-            Assert.Equal(("True", "True", "True"), (values["M1B1"], values["M1B2"], values["M1C"]));
+            Assert.Equal(("True", "True", "True", ""), (values["M1B1"], values["M1B2"], values["M1C"], values["M1X"]));
             Assert.Equal(("305419896", "3.5"), (values["M2I"], values["M2F"]));
             Assert.Equal(BaseDataLib.ListPoint.Count, seen.Count);
             Assert.Equal(1, BaseDataLib.ListPlc[0].RetryLink);
             Assert.Equal("305419896", await new ModbusDataLib().ReadSinglePointAsync(abcd, "0", "int"));
+            Assert.Equal("", await new ModbusDataLib().ReadSinglePointAsync(abcd, "999", "int"));
 
             Result closed = ModbusDataLib.CloseChannel(abcd);
             Assert.True(closed.Success, closed.msg);
@@ -136,8 +137,9 @@ namespace DataGateWay.Tests
         [Fact]
         public async Task RtuChannelsOnOnePortShareItsState()
         {
-            PlcList first = Gateway.AddChannel("R1", "ModBus-RTU", RtuInfo());
-            PlcList second = Gateway.AddChannel("R2", "ModBus-RTU", RtuInfo(), "CDAB");
+            // The device on the port answers station 2 alone.
+            PlcList first = Gateway.AddChannel("R1", "ModBus-RTU", RtuInfo(1));
+            PlcList second = Gateway.AddChannel("R2", "ModBus-RTU", RtuInfo(2), "CDAB");
             Gateway.Insert(Gateway.Point(second.Id, "R2I", "int", 1));
             BaseDataLib.InitPoint(0);
             BaseDataLib.ListMsg = new List<PlcMsg> { new PlcMsg { Id = second.Id, startIndex = "200", LenMsg = 2 } };
@@ -169,6 +171,8 @@ namespace DataGateWay.Tests
             Assert.Equal(("305419896", "True"), (BaseDataLib.ListPoint[1].PtVal, BaseDataLib.ListPoint[0].PtVal));
             Assert.Equal(200, (int)JObject.Parse(written)["code"]);
             Assert.Equal(65535, (await plc.readWriteNet.ReadUInt16Async("310")).Content);
+            Assert.Equal("", await new S7DataLib().ReadSinglePointAsync(plc, "999", "string"));
+            Assert.Equal("", S7DataLib.ReadMultiPoint(new byte[0], plc, Gateway.Point(plc.Id, "S1X", "bool", 1000)));
             Assert.True(S7DataLib.CloseChannel(plc).Success);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using HslCommunication.MQTT;
@@ -48,6 +49,20 @@ namespace DataGateWay.Tests
                 Processes.WaitFor(() => seen.Count == 4, "the repeated message");
 
                 Assert.Equal(new[] { "T1=21.5:True", "RUN=True:True", "T1=21.5:False", "RUN=True:False" }, seen);
+
+                // A message that is not JSON is dropped, and its error written out.
+                var log = new StringWriter();
+                TextWriter stdout = Console.Out;
+                Console.SetOut(log);
+                try
+                {
+                    Publish($"dgw/{id}/a", "not json");
+                    Processes.WaitFor(() => log.ToString().Contains($"dgw/{id}/a"), "the reported error");
+                }
+                finally
+                {
+                    Console.SetOut(stdout);
+                }
                 Assert.True(MqttDataLib.CloseChannel(plc).Success);
                 Assert.False(client.IsConnected);
                 Assert.Null(BaseDataLib.ListPlc[0].PlcClient);
@@ -74,12 +89,12 @@ namespace DataGateWay.Tests
         [Fact]
         public void FlattensADocumentIntoPaths()
         {
-            List<jxmodel> values = JsonTools.ExtractAllValues("{\"a\":1,\"list\":[{\"name\":\"x\"},{\"name\":\"y\"}],\"arr\":[5,6],\"o\":{\"p\":{\"q\":null}}}");
+            List<jxmodel> values = JsonTools.ExtractAllValues("{\"a\":1,\"list\":[{\"name\":\"x\"},{\"name\":\"y\"}],\"arr\":[5,6],\"o\":{\"p\":{\"q\":null}},\"m\":[{\"n\":[{\"v\":7}]}]}");
 
-            Assert.Equal(new[] { "a", "list[0].name", "list[1].name", "arr[0]", "arr[1]", "o.p.q" }, values.Select(x => x.Path));
-            Assert.Equal(new[] { "a", "list[*].name", "list[*].name", "arr[0]", "arr[1]", "o.p.q" }, values.Select(x => x.PathT));
-            Assert.Equal(new int?[] { null, 0, 1, null, null, null }, values.Select(x => x.Index));
-            Assert.Equal(new object[] { 1L, "x", "y", 5L, 6L, null }, values.Select(x => x.Value));
+            Assert.Equal(new[] { "a", "list[0].name", "list[1].name", "arr[0]", "arr[1]", "o.p.q", "m[0].n[0].v" }, values.Select(x => x.Path));
+            Assert.Equal(new[] { "a", "list[*].name", "list[*].name", "arr[0]", "arr[1]", "o.p.q", "m[0].n[*].v" }, values.Select(x => x.PathT));
+            Assert.Equal(new int?[] { null, 0, 1, null, null, null, 0 }, values.Select(x => x.Index));
+            Assert.Equal(new object[] { 1L, "x", "y", 5L, 6L, null, 7L }, values.Select(x => x.Value));
         }
     }
 }

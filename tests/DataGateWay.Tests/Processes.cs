@@ -86,7 +86,7 @@ namespace DataGateWay.Tests
             Port = Path.Combine(folder, "com");
             socat = Processes.Start("socat", $"pty,raw,echo=0,link={folder}/dev pty,raw,echo=0,link={Port}");
             Processes.WaitFor(() => File.Exists(Port) && File.Exists(folder + "/dev"), "socat pty pair");
-            rtu = Processes.Start("/usr/bin/python3", $"{script} rtu {folder}/dev {Registers}");
+            rtu = Processes.Start("/usr/bin/python3", $"{script} rtu {folder}/dev --station 2 {Registers}");
             TcpPort = Processes.FreePort();
             tcp = Processes.Start("/usr/bin/python3", $"{script} tcp 127.0.0.1 {TcpPort} {Registers}");
             // The RTU device started first; once its twin listens, it has had as long to open its end.

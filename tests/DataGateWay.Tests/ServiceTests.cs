@@ -36,6 +36,13 @@ namespace DataGateWay.Tests
             Assert.Null(redis.GetDatabase().KeyTimeToLive(key));
             redis.ListClear(key);
             Assert.False(redis.IsSet(key));
+
+            // A dropped connection is made again from this instance's own connection string.
+            var other = new RedisLib("localhost:6379,defaultDatabase=1");
+            redis.GetDatabase().Multiplexer.Dispose();
+            Assert.Equal(0, redis.GetDatabase().Database);
+            Assert.False(redis.IsSet(key));
+            other.GetDatabase().Multiplexer.Dispose();
             redis.GetDatabase().Multiplexer.Dispose();
         }
 
@@ -62,6 +69,9 @@ namespace DataGateWay.Tests
             Assert.Equal(1, redis.ZSRemoveRangeByScore(key, 0, 10));
             redis.GetDatabase().KeyDelete(key + ":c");
             redis.GetDatabase().Multiplexer.Dispose();
+            Task<bool> closed = redis.ZSAddAsync(key, key + ":d", 5);
+            Assert.Same(closed, await Task.WhenAny(closed, Task.Delay(10000)));
+            Assert.False(await closed);
         }
 
         [Fact]
@@ -130,11 +140,13 @@ namespace DataGateWay.Tests
                 JObject post = JObject.Parse(request.ReqPostApi(url, new { id = "1", name = "张三" }));
                 JObject aaa = JObject.Parse(request.PostAAA(url, new { id = 2 }, "t2"));
                 JObject raw = JObject.Parse(request.Post("{\"id\":3}", url));
+                JObject form = JObject.Parse(request.Post("id=4", url, "application/x-www-form-urlencoded"));
 
                 Assert.Equal(("GET", "Bearer t1"), ((string)get["method"], (string)get["auth"]));
                 Assert.Equal(("POST", "{\"id\":\"1\",\"name\":\"张三\"}"), ((string)post["method"], (string)post["body"]));
                 Assert.Equal((2, "t2"), ((int)JObject.Parse((string)aaa["body"])["id"], (string)aaa["auth"]));
                 Assert.Equal(("{\"id\":3}", "application/json; charset=UTF-8"), ((string)raw["body"], (string)raw["type"]));
+                Assert.Equal(("id=4", "application/x-www-form-urlencoded; charset=UTF-8"), ((string)form["body"], (string)form["type"]));
             }
             JObject refused = JObject.Parse(request.ReqGetApi("http://127.0.0.1:" + Processes.FreePort() + "/"));
             Assert.Equal(("1", false), ((string)refused["ErrCode"], (bool)refused["Success"]));
@@ -212,6 +224,7 @@ namespace DataGateWay.Tests
             Assert.Equal("1883", JSONHelper.ReadJSON<string>(file, "port"));
             Assert.Equal(1, JSONHelper.ReadJSON<int>(file, "other"));
             Assert.Equal("0", JSONHelper.ReadJSON<string>(file + ".missing", "port"));
+            Assert.Equal(0, JSONHelper.ReadJSON<int>(file, "missing"));
             File.Delete(file);
         }
     }
