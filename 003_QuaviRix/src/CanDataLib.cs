@@ -310,6 +310,7 @@ namespace QuaviRix
                 IntPtr pWriteStrBufTmp = Marshal.AllocHGlobal(Marshal.SizeOf(nTmpBaud));
                 Marshal.WriteInt32(pWriteStrBufTmp, nTmpBaud);
                 Device.VCI_SetReference(DevType, DevIndex, CanIndex, 0, pWriteStrBufTmp);
+                Marshal.FreeHGlobal(pWriteStrBufTmp);
              
                 VCI_INIT_CONFIG config = new VCI_INIT_CONFIG();
                 // CheckCode and MaskCode are hex text, and the "0x" prefix is optional.
@@ -423,76 +424,83 @@ namespace QuaviRix
                         // call. The wait handed to VCI_Receive is 1000.
                         uint WaitTime = 50;
                         IntPtr pReceiveStr1 = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(VCI_CAN_OBJ)) * (int)WaitTime);
-                        nRetLen = Device.VCI_Receive(DevType, DevIndex, CanIndex, pReceiveStr1, WaitTime, 1000);
-                        // The adapter reports an error as 0xFFFFFFFF, not as a frame count.
-                        if (nRetLen == 0xFFFFFFFF)
+                        try
                         {
-                            throw new Exception("接收数据失败！");
-                        }
-                        for (uint i = 0; i < nRetLen; i++)
-                        {
-                            // Frame i begins i × SizeOf(VCI_CAN_OBJ) bytes into the buffer.
-                            VCI_CAN_OBJ GStruct = (VCI_CAN_OBJ)Marshal.PtrToStructure((IntPtr)(((long)pReceiveStr1) + i * Marshal.SizeOf(typeof(VCI_CAN_OBJ))), typeof(VCI_CAN_OBJ));
-
-                            // Points are sliced from the Get8BytesFromByteArray result for the
-                            // channel's DataFormat, not from the bytes as received.
-                            GStruct.Data = ByteArrayLib.Get8BytesFromByteArray(GStruct.Data, 0, DataFormat);
-                            // PtGroup holds the frame ID as decimal text, so ID 0x181 matches
-                            // PtGroup "385". Only points of this channel are matched.
-                            List<PlcPoint> ListPoint = BaseDataLib.ListPoint.FindAll(x => x.DevId == thisPlc.Id && x.PtGroup == GStruct.ID.ToString());
-                            for (int k = 0; k < ListPoint.Count; k++)
+                            nRetLen = Device.VCI_Receive(DevType, DevIndex, CanIndex, pReceiveStr1, WaitTime, 1000);
+                            // The adapter reports an error as 0xFFFFFFFF, not as a frame count.
+                            if (nRetLen == 0xFFFFFFFF)
                             {
-                                PlcPoint thisitem = ListPoint[k];
-                                tag = thisitem.PtTag;
-                                // E.g. BitStart 16 and BitEnd 31 give bitLen 16, read from bytes 2
-                                // and 3.
-                                int bitLen = thisitem.BitEnd - thisitem.BitStart + 1;
-                                int StartByte = thisitem.BitStart / 8;
-                                string val = "";
-                                switch (bitLen)
-                                {
-                                    case 1:
-                                        // For single bits the byte index comes from BitStart and
-                                        // the bit from BitEnd. They name the same bit only when
-                                        // BitStart equals BitEnd.
-                                        int StartBit = thisitem.BitEnd % 8;
-                                        val = BitLib.GetBitFromByte(GStruct.Data[StartByte], StartBit).ToString();
-                                        break;
-                                    case 8://即输入字节128-128共1个字节
-                                        byte[] newByte0 = ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 1);
-                                        // The round trip through hex text yields the unsigned
-                                        // byte, e.g. 0xC8 gives 200.
-                                        val = (Convert.ToInt32(Convert.ToString(newByte0[0], 16), 16)).ToString();
-                                        break;
-                                    case 16://即输入字节128-143共2个字节
-                                        // BitConverter uses host byte order, little-endian on
-                                        // x86/x64, and is signed. Bytes 34 12 give 4660, and FF FF
-                                        // gives -1.
-                                        val = (BitConverter.ToInt16(ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 2), 0)).ToString();
-                                        break;
-                                    case 32://即输入字节128-159共4个字节
-                                        val = BitConverter.ToInt32(ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 4), 0).ToString();
-                                        break;
-                                    case 64://即数据为GStruct.Data
-                                        // A 64-bit point always reads all 8 bytes from offset 0,
-                                        // whatever its BitStart.
-                                        val = BitConverter.ToInt64(GStruct.Data, 0).ToString();
-                                        break;
-                                    // Other widths leave val empty, but the point is still stored
-                                    // and passed to the callback.
-                                    default:
-
-                                        break;
-                                }
-                                // PtVal is written on the shared point object before the callback.
-                                // A frame carrying several points triggers the callback once per
-                                // point.
-                                thisitem.PtVal = val;
-                                action?.Invoke(thisPlc, thisitem, dt, IsRedisStore);
+                                throw new Exception("接收数据失败！");
                             }
+                            for (uint i = 0; i < nRetLen; i++)
+                            {
+                                // Frame i begins i × SizeOf(VCI_CAN_OBJ) bytes into the buffer.
+                                VCI_CAN_OBJ GStruct = (VCI_CAN_OBJ)Marshal.PtrToStructure((IntPtr)(((long)pReceiveStr1) + i * Marshal.SizeOf(typeof(VCI_CAN_OBJ))), typeof(VCI_CAN_OBJ));
+
+                                // Points are sliced from the Get8BytesFromByteArray result for the
+                                // channel's DataFormat, not from the bytes as received.
+                                GStruct.Data = ByteArrayLib.Get8BytesFromByteArray(GStruct.Data, 0, DataFormat);
+                                // PtGroup holds the frame ID as decimal text, so ID 0x181 matches
+                                // PtGroup "385". Only points of this channel are matched.
+                                List<PlcPoint> ListPoint = BaseDataLib.ListPoint.FindAll(x => x.DevId == thisPlc.Id && x.PtGroup == GStruct.ID.ToString());
+                                for (int k = 0; k < ListPoint.Count; k++)
+                                {
+                                    PlcPoint thisitem = ListPoint[k];
+                                    tag = thisitem.PtTag;
+                                    // E.g. BitStart 16 and BitEnd 31 give bitLen 16, read from bytes 2
+                                    // and 3.
+                                    int bitLen = thisitem.BitEnd - thisitem.BitStart + 1;
+                                    int StartByte = thisitem.BitStart / 8;
+                                    string val = "";
+                                    switch (bitLen)
+                                    {
+                                        case 1:
+                                            // For single bits the byte index comes from BitStart and
+                                            // the bit from BitEnd. They name the same bit only when
+                                            // BitStart equals BitEnd.
+                                            int StartBit = thisitem.BitEnd % 8;
+                                            val = BitLib.GetBitFromByte(GStruct.Data[StartByte], StartBit).ToString();
+                                            break;
+                                        case 8://即输入字节128-128共1个字节
+                                            byte[] newByte0 = ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 1);
+                                            // The round trip through hex text yields the unsigned
+                                            // byte, e.g. 0xC8 gives 200.
+                                            val = (Convert.ToInt32(Convert.ToString(newByte0[0], 16), 16)).ToString();
+                                            break;
+                                        case 16://即输入字节128-143共2个字节
+                                            // BitConverter uses host byte order, little-endian on
+                                            // x86/x64, and is signed. Bytes 34 12 give 4660, and FF FF
+                                            // gives -1.
+                                            val = (BitConverter.ToInt16(ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 2), 0)).ToString();
+                                            break;
+                                        case 32://即输入字节128-159共4个字节
+                                            val = BitConverter.ToInt32(ByteArrayLib.GetByteArrayFromByteArray(GStruct.Data, StartByte, 4), 0).ToString();
+                                            break;
+                                        case 64://即数据为GStruct.Data
+                                            // A 64-bit point always reads all 8 bytes from offset 0,
+                                            // whatever its BitStart.
+                                            val = BitConverter.ToInt64(GStruct.Data, 0).ToString();
+                                            break;
+                                        // Other widths leave val empty, but the point is still stored
+                                        // and passed to the callback.
+                                        default:
+
+                                            break;
+                                    }
+                                    // PtVal is written on the shared point object before the callback.
+                                    // A frame carrying several points triggers the callback once per
+                                    // point.
+                                    thisitem.PtVal = val;
+                                    action?.Invoke(thisPlc, thisitem, dt, IsRedisStore);
+                                }
+                            }
+                            Device.VCI_ClearBuffer(DevType, DevIndex, CanIndex);
                         }
-                        Device.VCI_ClearBuffer(DevType, DevIndex, CanIndex);
-                        Marshal.FreeHGlobal(pReceiveStr1);
+                        finally
+                        {
+                            // Freed on every path, an exception while decoding included.
+                            Marshal.FreeHGlobal(pReceiveStr1);
+                        }
                     }
                     // IndexID is 1-based into BaseDataLib.ListPlc, so IndexID 1 updates
                     // ListPlc[0]. An out-of-range IndexID throws and is reported as a read error.
@@ -513,9 +521,9 @@ namespace QuaviRix
             return result;
         }
         /// <summary>
-        /// Packs every point of group PtGroup into one 8-byte frame with ID PtGroup and transmits
-        /// it. value is a JSON object keyed by PtTag, e.g. {"T1":"1","P1":"250"}. code stays "400"
-        /// when nothing is sent, becomes "200" on success and "404" on an exception.
+        /// Packs every point of this channel in group PtGroup into one 8-byte frame with ID PtGroup
+        /// and transmits it. value is a JSON object keyed by PtTag, e.g. {"T1":"1","P1":"250"}. code
+        /// stays "400" when nothing is sent, becomes "200" on success and "404" on an exception.
         /// </summary>
         public static Result PlcWriteByGroup(PlcList thisPlc,int PtGroup, string value)
         {
@@ -528,9 +536,9 @@ namespace QuaviRix
             string[] Sendarr = new string[8] { "00", "00", "00", "00", "00", "00", "00", "00" };//操作前的累加器,先全部数据赋值为0
             try
             {
-                // Matches on group alone across ListAllPoint, with PtGroup compared as decimal
-                // text as in ReadData.
-                points = BaseDataLib.ListAllPoint.Where(p=>p.PtGroup==PtGroup.ToString()).OrderBy(x => x.BitStart).ToList();
+                // Matches this channel's points of the group in ListAllPoint, with PtGroup
+                // compared as decimal text as in ReadData.
+                points = BaseDataLib.ListAllPoint.Where(p=>p.DevId == thisPlc.Id && p.PtGroup==PtGroup.ToString()).OrderBy(x => x.BitStart).ToList();
                
                 if (points.Count > 0)
                 {

@@ -15,7 +15,7 @@ namespace QuaviRix
             try
             {
                 //读取JSON文件
-                System.IO.StreamReader file = new System.IO.StreamReader(path);
+                using System.IO.StreamReader file = new System.IO.StreamReader(path);
 
                 //用JsonConvert反序列化
                 dynamic obj = JsonConvert.DeserializeObject(file.ReadToEnd());
@@ -43,7 +43,7 @@ namespace QuaviRix
             //读取JSON文件
             try
             {
-                System.IO.StreamReader file = new System.IO.StreamReader(path);
+                using System.IO.StreamReader file = new System.IO.StreamReader(path);
 
                 dynamic obj = JsonConvert.DeserializeObject(file.ReadToEnd());
                 //修改参数

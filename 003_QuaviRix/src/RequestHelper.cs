@@ -136,13 +136,13 @@ namespace QuaviRix
                 // The length is the UTF-8 byte count, not the character count. For example, "张三"
                 // is 2 characters but 6 bytes.
                 req.ContentLength = bPara.Length;
-                Stream stream = req.GetRequestStream();
+                using Stream stream = req.GetRequestStream();
                 stream.Write(bPara, 0, bPara.Length);
                 stream.Close();
 
-                HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+                using HttpWebResponse res = (HttpWebResponse)req.GetResponse();
                 Stream resStream = res.GetResponseStream();
-                StreamReader reader = new StreamReader(resStream, Encoding.UTF8);
+                using StreamReader reader = new StreamReader(resStream, Encoding.UTF8);
                 backstr = reader.ReadToEnd();
                 reader.Close();
                 res.Close();
@@ -174,13 +174,13 @@ namespace QuaviRix
             req.MaximumAutomaticRedirections = 1;
             req.AllowAutoRedirect = true;
 
-            Stream stream = req.GetRequestStream();
+            using Stream stream = req.GetRequestStream();
 
             stream.Write(bPara, 0, bPara.Length);
             stream.Close();
 
-            HttpWebResponse res = (HttpWebResponse)req.GetResponse();
-            StreamReader reader = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
+            using HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+            using StreamReader reader = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
             string backstr = reader.ReadToEnd();
             reader.Close();
             res.Close();

@@ -22,24 +22,25 @@ namespace QuaviRix
             // 模板变量
             string[] paras_arr = Paras.Split(',');
             // Turns the comma-separated Paras into a JSON array. For example, "a,b" becomes
-            // ["a","b"] and an empty Paras becomes [""]. Values are not escaped. The split runs
-            // outside the try, so a null Paras throws instead of returning error JSON.
-            var Temp = "[\"";
+            // ["a","b"] and an empty Paras becomes [""]. Each value is written as an escaped JSON
+            // string. The split runs outside the try, so a null Paras throws instead of returning
+            // error JSON.
+            var Temp = "[";
             for (int i = 0; i < paras_arr.Length; i++)
             {
                 if (i == (paras_arr.Length - 1))
                 {
-                    Temp = Temp + paras_arr[i] + "\"]";
+                    Temp = Temp + JsonConvert.ToString(paras_arr[i]) + "]";
                 }
                 else
                 {
-                    Temp = Temp + paras_arr[i] + "\",\"";
+                    Temp = Temp + JsonConvert.ToString(paras_arr[i]) + ",";
                 }
             }
 
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 //增加请求header
                 client.DefaultRequestHeaders.Add("Authorization", "WSSE realm=\"SDP\",profile=\"UsernameToken\",type=\"Appkey\"");
                 client.DefaultRequestHeaders.Add("X-WSSE", BuildWSSEHeader(appKey, appSecret));
@@ -54,7 +55,7 @@ namespace QuaviRix
                                 };
                 // Sent as a form body, so templateParas travels as URL-encoded JSON text.
                 var content = new FormUrlEncodedContent(dict);
-                var response = client.PostAsync(url, content).Result;
+                using var response = client.PostAsync(url, content).Result;
                 var result = response.Content.ReadAsStringAsync().Result;
                 // code 200 only means a response arrived. StatusCode carries the real HTTP status,
                 // and the response body is not returned.
