@@ -388,9 +388,10 @@ namespace QuaviRix
                     // each block right after the previous one.
                     byte[] bytes = new byte[MsgSumCount * 2];
                     int Count = 0;
+                    string station = Station(thisPlc);
                     foreach (var item in SameIdData)
                     {
-                        var res = thisPlc.readWriteNet.Read(Station(thisPlc) + item.startIndex, (ushort)item.LenMsg);
+                        var res = thisPlc.readWriteNet.Read(station + item.startIndex, (ushort)item.LenMsg);
                         // Any failed block ends the whole pass with Success false, and no point
                         // values are updated for this channel.
                         if (res.IsSuccess)
@@ -512,7 +513,7 @@ namespace QuaviRix
                         result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToBoolean(value));
                         break;
                     case "bit":
-                        string realAddress = Station(thisPlc) + thispt.AddressStart.ToString();
+                        string realAddress = address;
                         // Uses the same bit-to-byte mapping as PlcWrite, but the register is
                         // AddressStart rather than a dotted string. BitStart 3 selects byte 1, bit
                         // 3, and BitStart 12 selects byte 0, bit 4.
