@@ -89,7 +89,7 @@ namespace DataGateWay
                         plcpSpaceNetAttribute.SetReadOnly("FieldCode", false);
 
                         pSpaceNetDto.PlcType = PlcType;
-                        pSpaceNetDto.DataSources = Enum.GetName(typeof(DataSource), 0);
+                        pSpaceNetDto.DataSources = DataSource.实时采集.ToString();
                         pSpaceNetDto.IP = "localhost";
                         pSpaceNetDto.LoginName = "admin";
                         pSpaceNetDto.PassWord = "admin888";
@@ -117,7 +117,7 @@ namespace DataGateWay
                         ModBusTCPAttribute.SetReadOnly("PlcCode", false);
                         ModBusTCPAttribute.SetReadOnly("FieldCode", false);
                         ModBusTCPDto.PlcType = PlcType;
-                        ModBusTCPDto.DataSources = Enum.GetName(typeof(DataSource), 0);
+                        ModBusTCPDto.DataSources = DataSource.实时采集.ToString();
                         ModBusTCPDto.IP = "127.0.0.1";
                         ModBusTCPDto.DataFormat = "ABCD";
                         ModBusTCPDto.Port = 502;
@@ -145,11 +145,11 @@ namespace DataGateWay
                         ModBusRTUAttribute.SetReadOnly("PlcCode", false);
                         ModBusRTUAttribute.SetReadOnly("FieldCode", false);
                         ModBusRTUDto.PlcType = PlcType;
-                        ModBusRTUDto.DataSources = Enum.GetName(typeof(DataSource), 0);
+                        ModBusRTUDto.DataSources = DataSource.实时采集.ToString();
                         ModBusRTUDto.DataFormat = "ABCD";
                         ModBusRTUDto.BaudRate = 9600;
                         ModBusRTUDto.DataBits = 8;
-                        ModBusRTUDto.Parity = Enum.GetName(typeof(DataParity), 0);
+                        ModBusRTUDto.Parity = DataParity.无.ToString();
                         propertyGrid1.SelectedObject = ModBusRTUDto;
                         this.Text = "新增" + PlcType + "设备";
                     }
@@ -158,11 +158,11 @@ namespace DataGateWay
                 case ("Can"):
 
                     PlcCanDto canDto = new PlcCanDto();
-                    PropertyAttribute<PlcCanDto> Attribute = new PropertyAttribute<PlcCanDto>();
+                    PropertyAttribute<PlcCanDto> canAttribute = new PropertyAttribute<PlcCanDto>();
                     if (ID > 0)
                     {
-                        Attribute.SetReadOnly("PlcCode", true);
-                        Attribute.SetReadOnly("FieldCode", true);
+                        canAttribute.SetReadOnly("PlcCode", true);
+                        canAttribute.SetReadOnly("FieldCode", true);
                         canDto = JsonConvert.DeserializeObject<PlcCanDto>(jsonstr);
                         canDto.DataSources = Enum.GetName(typeof(DataSource), int.Parse(thisplc.DataSources));
                         // For CAN, DevType, FilteringWay and RunMode are stored as numeric strings
@@ -176,17 +176,17 @@ namespace DataGateWay
                     }
                     else
                     {
-                        Attribute.SetReadOnly("PlcCode", false);
-                        Attribute.SetReadOnly("FieldCode", false);
+                        canAttribute.SetReadOnly("PlcCode", false);
+                        canAttribute.SetReadOnly("FieldCode", false);
                         canDto.PlcType = PlcType;
-                        canDto.DataSources = Enum.GetName(typeof(DataSource), 0);
+                        canDto.DataSources = DataSource.实时采集.ToString();
                         canDto.DataFormat = "ABCD";
-                        canDto.DevType = Enum.GetName(typeof(DataDevType), 4);
+                        canDto.DevType = DataDevType.VCI_USBCAN2.ToString();
                         canDto.BaudRate = "500Kbps";
                         canDto.DevIndex = 0;
                         canDto.CanIndex = 0;
-                        canDto.FilteringWay = Enum.GetName(typeof(DeviceFilteringWay), 1);
-                        canDto.RunMode = Enum.GetName(typeof(DeviceRunMode), 0);
+                        canDto.FilteringWay = DeviceFilteringWay.单滤波.ToString();
+                        canDto.RunMode = DeviceRunMode.正常.ToString();
                         propertyGrid1.SelectedObject = canDto;
                         this.Text = "新增" + PlcType + "设备";
 
@@ -213,7 +213,7 @@ namespace DataGateWay
                         mQTTDto.IP = "127.0.0.1";
                         mQTTDto.Port = 1883;
                         mQTTDto.DataFormat = "ABCD";
-                        mQTTDto.DataSources = Enum.GetName(typeof(DataSource), 0);
+                        mQTTDto.DataSources = DataSource.实时采集.ToString();
                         propertyGrid1.SelectedObject = mQTTDto;
                         this.Text = "新增" + PlcType + "设备";
                     }
@@ -228,7 +228,7 @@ namespace DataGateWay
         /// <summary>
         /// 对象属性赋值
         /// </summary>
-        private PlcList Entitytodto(PlcList entity, object TDto)
+        private PlcList DtoToEntity(PlcList entity, object TDto)
         {
             PropertyInfo[] props = entity.GetType().GetProperties();
             PropertyInfo[] props1 = TDto.GetType().GetProperties();
@@ -331,9 +331,8 @@ namespace DataGateWay
                     // This turns the member name back into its decimal value as a string. For
                     // example, the name of the value 0 becomes "0". Enum.Parse throws on a name
                     // that is not a member.
-                    var DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dto.DataSources), "d");
-                    dto.DataSources = DataSources;
-                    thisplc = Entitytodto(thisplc, dto);
+                    dto.DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dto.DataSources), "d");
+                    thisplc = DtoToEntity(thisplc, dto);
 
                     // PlcInfo holds only the connection fields for this type. Load merges it back
                     // over the entity columns.
@@ -371,10 +370,8 @@ namespace DataGateWay
                         MessageBox.Show("端口填写错误！");
                         return;
                     }
-                    var DataSources1 = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtos.DataSources), "d");
-
-                    dtos.DataSources = DataSources1;
-                    thisplc = Entitytodto(thisplc, dtos);
+                    dtos.DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtos.DataSources), "d");
+                    thisplc = DtoToEntity(thisplc, dtos);
                     thisplc.PlcInfo = JsonConvert.SerializeObject(new PlcModBusTCP()
                     {
                         IP = dtos.IP,
@@ -402,14 +399,11 @@ namespace DataGateWay
                         MessageBox.Show("COM口不能为空！");
                         return;
                     }
-                    var DataSources2 = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtor.DataSources), "d");
+                    dtor.DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtor.DataSources), "d");
                     // Parity goes through the same name-to-number step and is then parsed to int
                     // for PlcModBusRTU.
-                    var Parity = Enum.Format(typeof(DataParity), Enum.Parse(typeof(DataParity), dtor.Parity), "d");
-
-                    dtor.DataSources = DataSources2;
-                    dtor.Parity = Parity;
-                    thisplc = Entitytodto(thisplc, dtor);
+                    dtor.Parity = Enum.Format(typeof(DataParity), Enum.Parse(typeof(DataParity), dtor.Parity), "d");
+                    thisplc = DtoToEntity(thisplc, dtor);
                     thisplc.PlcInfo = JsonConvert.SerializeObject(new PlcModBusRTU()
                     {
                         PortName = dtor.PortName,
@@ -444,19 +438,14 @@ namespace DataGateWay
                     // at the end of this case then shows the name.
                     string devtype = dtoc.DevType;
 
-                    var DataSources4 = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtoc.DataSources), "d");
-                    var DevType1 = Enum.Format(typeof(DataDevType), Enum.Parse(typeof(DataDevType), dtoc.DevType), "d");
-                    var FilteringWay = Enum.Format(typeof(DeviceFilteringWay), Enum.Parse(typeof(DeviceFilteringWay), dtoc.FilteringWay), "d");
-                    var RunMode = Enum.Format(typeof(DeviceRunMode), Enum.Parse(typeof(DeviceRunMode), dtoc.RunMode), "d");
-
-                    dtoc.DataSources = DataSources4;
-                    dtoc.DevType = DevType1;
-                    dtoc.FilteringWay = FilteringWay;
-                    dtoc.RunMode = RunMode;
+                    dtoc.DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtoc.DataSources), "d");
+                    dtoc.DevType = Enum.Format(typeof(DataDevType), Enum.Parse(typeof(DataDevType), dtoc.DevType), "d");
+                    dtoc.FilteringWay = Enum.Format(typeof(DeviceFilteringWay), Enum.Parse(typeof(DeviceFilteringWay), dtoc.FilteringWay), "d");
+                    dtoc.RunMode = Enum.Format(typeof(DeviceRunMode), Enum.Parse(typeof(DeviceRunMode), dtoc.RunMode), "d");
 
 
 
-                    thisplc = Entitytodto(thisplc, dtoc);
+                    thisplc = DtoToEntity(thisplc, dtoc);
                     thisplc.PlcInfo = JsonConvert.SerializeObject(new PlcCan()
                     {
                         DevType = dtoc.DevType,
@@ -494,10 +483,8 @@ namespace DataGateWay
                         MessageBox.Show("端口填写错误！");
                         return;
                     }
-                    var DataSources5 = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtom.DataSources), "d");
-
-                    dtom.DataSources = DataSources5;
-                    thisplc = Entitytodto(thisplc, dtom);
+                    dtom.DataSources = Enum.Format(typeof(DataSource), Enum.Parse(typeof(DataSource), dtom.DataSources), "d");
+                    thisplc = DtoToEntity(thisplc, dtom);
                     thisplc.PlcInfo = JsonConvert.SerializeObject(new PlcMQTT()
                     {
                         IP = dtom.IP,

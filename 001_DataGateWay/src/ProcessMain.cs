@@ -208,13 +208,13 @@ namespace DataGateWay
         {
             try
             {
-                string ProcName = listView1.FocusedItem.SubItems[1].Text;
-                if (!(ProcName.Length > 0))
+                string ProcCode = listView1.FocusedItem.SubItems[1].Text;
+                if (!(ProcCode.Length > 0))
                 {
                     MessageBox.Show("请先选择进程！");
                     return;
                 }
-                ProcessList pr = list.Find(x => x.ProcCode == ProcName);
+                ProcessList pr = list.Find(x => x.ProcCode == ProcCode);
                 if (pr != null)
                 {
                     BaseCommLib.StopProcess(pr.ProcName);
