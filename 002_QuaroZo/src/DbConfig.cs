@@ -125,7 +125,7 @@ namespace QuaroZo
 
         /// <summary>
         /// This has no default, so it stays null until set. The per-type classes limit it to "all"
-        /// or "once" through genderItem.
+        /// or "once" through StoreWayItem.
         /// </summary>
         private string storeway;
         [Category("数据库信息")]

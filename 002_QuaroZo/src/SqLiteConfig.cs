@@ -110,7 +110,7 @@ namespace QuaroZo
 
 
         /// <summary>
-        /// It is limited to "all" or "once" by genderItem, but it is hidden, so it stays null
+        /// It is limited to "all" or "once" by StoreWayItem, but it is hidden, so it stays null
         /// unless set in code.
         /// </summary>
         private string storeway;
@@ -119,7 +119,7 @@ namespace QuaroZo
         [DisplayName("储存方式")]
         [Description("和储存周期组合使用，如5秒周期内，存一次还是全部存。")]
         [SugarColumn(ColumnDataType = "varchar(10)")]
-        [TypeConverter(typeof(genderItem))]
+        [TypeConverter(typeof(StoreWayItem))]
         public string StoreWay
         {
             get { return storeway; }

@@ -168,7 +168,7 @@ namespace QuaroZo
 
 
         /// <summary>
-        /// genderItem limits grid input to "all" or "once", but the member is hidden, so it stays
+        /// StoreWayItem limits grid input to "all" or "once", but the member is hidden, so it stays
         /// null unless code sets it.
         /// </summary>
         private string storeway;
@@ -177,7 +177,7 @@ namespace QuaroZo
         [DisplayName("储存方式")]
         [Description("和储存周期组合使用，如5秒周期内，存一次还是全部存。")]
         [SugarColumn(ColumnDataType = "varchar(10)")]
-        [TypeConverter(typeof(genderItem))]
+        [TypeConverter(typeof(StoreWayItem))]
         public string StoreWay
         {
             get { return storeway; }

@@ -7,7 +7,7 @@ namespace QuaroZo
     /// Turns the StoreWay cell into a drop-down of "all" and "once". Because the list is exclusive,
     /// typed text outside it cannot be entered.
     /// </summary>
-    public class genderItem : StringConverter
+    public class StoreWayItem : StringConverter
     {
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
