@@ -276,9 +276,9 @@ namespace QuaviRix
                 string MaskCode = Convert.ToString(PlcInfo["MaskCode"]);
                 int FilteringWay = Convert.ToInt32(PlcInfo["FilteringWay"]);
                 int RunMode = Convert.ToInt32(PlcInfo["RunMode"]);
-                // VCI_OpenDevice reports failure as 0, while InitCAN and StartCAN below are
-                // checked against 1 (STATUS_OK).
-                if (Device.VCI_OpenDevice(DevType, DevIndex, 0) == 0)//打开设备USBCAN
+                // VCI_OpenDevice is checked for failure (STATUS_ERR), while InitCAN and StartCAN
+                // below are checked for success (STATUS_OK).
+                if (Device.VCI_OpenDevice(DevType, DevIndex, 0) == (uint)STATUS.STATUS_ERR)//打开设备USBCAN
                 {
                     result.Success = false;
                     result.msg = $"通道【{thisPlc.PlcName}】({thisPlc.PlcTag})打开失败！";
@@ -323,7 +323,7 @@ namespace QuaviRix
 
                 //配置CAN
                 uint Status = Device.VCI_InitCAN(DevType, DevIndex, CanIndex, ref config);
-                if (Status!=1)//初始化 can1
+                if (Status != (uint)STATUS.STATUS_OK)//初始化 can1
                 {
                     result.Success = false;
                     result.msg = $"通道【{thisPlc.PlcName}】({thisPlc.PlcTag})初始化CAN失败！";
@@ -332,7 +332,7 @@ namespace QuaviRix
 
                 //启动CAN
                 uint rStatus = Device.VCI_StartCAN(DevType, DevIndex, CanIndex);
-                if (rStatus!=1)
+                if (rStatus != (uint)STATUS.STATUS_OK)
                 {
                     result.Success = false;
                     result.msg = $"通道【{thisPlc.PlcName}】({thisPlc.PlcTag})启动CAN失败！";
@@ -340,10 +340,10 @@ namespace QuaviRix
                 }
                 // The flag is set on the entry in BaseDataLib.ListPlc found by Id, not on thisPlc.
                 // If no entry matches, success is still reported without it.
-                PlcList playList = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
-                if (playList != null)
+                PlcList cachedPlc = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
+                if (cachedPlc != null)
                 {
-                    playList.States = 1;
+                    cachedPlc.States = 1;
                 }
                 result.Success = true;
                 result.data = HslCommunication.HslExtension.ToJsonString(thisPlc, Newtonsoft.Json.Formatting.Indented);
@@ -373,10 +373,10 @@ namespace QuaviRix
                 Device.VCI_ClearBuffer(DevType, DevIndex, CanIndex);
                 Device.VCI_ResetCAN(DevType, DevIndex, CanIndex);
                 Device.VCI_CloseDevice(DevType, DevIndex);
-                PlcList playList = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
-                if (playList != null)
+                PlcList cachedPlc = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
+                if (cachedPlc != null)
                 {
-                    playList.States = 0;
+                    cachedPlc.States = 0;
                 }
                 result.Success = true;
                 result.data = HslCommunication.HslExtension.ToJsonString(thisPlc, Newtonsoft.Json.Formatting.Indented);
@@ -419,14 +419,13 @@ namespace QuaviRix
                     if (nRetNum != 0)
                     {
                         DataFormat DataFormat = (DataFormat)System.Enum.Parse(typeof(DataFormat), thisPlc.DataFormat);
-                        // WaitTime is passed as the frame count, so the buffer holds 50
-                        // VCI_CAN_OBJ (50 × 24 = 1200 bytes) and at most 50 frames are taken per
-                        // call. The wait handed to VCI_Receive is 1000.
-                        uint WaitTime = 50;
-                        IntPtr pReceiveStr1 = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(VCI_CAN_OBJ)) * (int)WaitTime);
+                        // The buffer holds 50 VCI_CAN_OBJ (50 × 24 = 1200 bytes), so at most 50
+                        // frames are taken per call. The wait handed to VCI_Receive is 1000.
+                        uint FrameCount = 50;
+                        IntPtr pReceiveStr1 = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(VCI_CAN_OBJ)) * (int)FrameCount);
                         try
                         {
-                            nRetLen = Device.VCI_Receive(DevType, DevIndex, CanIndex, pReceiveStr1, WaitTime, 1000);
+                            nRetLen = Device.VCI_Receive(DevType, DevIndex, CanIndex, pReceiveStr1, FrameCount, 1000);
                             // The adapter reports an error as 0xFFFFFFFF, not as a frame count.
                             if (nRetLen == 0xFFFFFFFF)
                             {
@@ -574,7 +573,7 @@ namespace QuaviRix
                             // bit n sits at character 7 - n (bit 2 replaces character 5).
                             // strFormulaCalPara must be exactly "0" or "1" for the string to stay
                             // 8 digits and parse as base 2.
-                            string strDestBit = Convert.ToString((uint)Convert.ToUInt32(Sendarr[nSendIndex], 16), 2).PadLeft(8, '0');
+                            string strDestBit = Convert.ToString(Convert.ToUInt32(Sendarr[nSendIndex], 16), 2).PadLeft(8, '0');
                             switch (bitInByte)
                             {
                                 case 0:
@@ -631,27 +630,26 @@ namespace QuaviRix
                         send[nSend].SendType = (byte)uSendType;           //发送方式
                         send[nSend].RemoteFlag = (byte)uRemoteFlag;       //远程帧或数据帧
                         send[nSend].ExternFlag = (byte)uExternFlag;       //是否扩展帧
-                        send[nSend].ID = (uint)(PtGroup + 0);           //ID
+                        send[nSend].ID = (uint)PtGroup;           //ID
 
                         // E.g. "00 01 34 12 00 00 00 00" is 23 characters, and (23 + 1) / 3 = 8
                         // bytes.
                         UInt32 nDateLen = (uint)((strSend.Length + 1) / 3);    //发送数据长度   加1-调整长度 以支持 "0102 0304"这种写法
                         send[nSend].DataLen = Convert.ToByte(nDateLen);
-                        string pSendTxt2 = strSend;
                         send[nSend].Data = new byte[8];                                      //初始化结构体成员Data的值为{0,0,0,0,0,0,0,0}
 
                         // i++ compares the old value, so Data[k] is filled only while k <
                         // nDateLen. Each byte's text starts at k × 3, which skips the separating
                         // spaces.
                         int i = -1;
-                        if (i++ < nDateLen - 1) send[nSend].Data[0] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);//填入每个字节的值
-                        if (i++ < nDateLen - 1) send[nSend].Data[1] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[2] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[3] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[4] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[5] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[6] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
-                        if (i++ < nDateLen - 1) send[nSend].Data[7] = Convert.ToByte("0x" + pSendTxt2.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[0] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);//填入每个字节的值
+                        if (i++ < nDateLen - 1) send[nSend].Data[1] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[2] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[3] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[4] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[5] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[6] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
+                        if (i++ < nDateLen - 1) send[nSend].Data[7] = Convert.ToByte("0x" + strSend.Substring(i * 3, 2), 16);
                         // ReadData always applies the DataFormat reordering, but on send it
                         // depends on BaseDataLib.Isfk.
                         if (BaseDataLib.Isfk)

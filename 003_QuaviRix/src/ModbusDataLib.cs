@@ -103,7 +103,7 @@ namespace QuaviRix
             int Parity = Convert.ToInt32(info["Parity"]);
             bool StartWithZero = Convert.ToBoolean(info["StartWithZero"]);
             string DataFormat = thisPlc.DataFormat;
-            ModbusRtu client = new ModbusRtu(byte.Parse(StationNum.ToString()));
+            ModbusRtu client = new ModbusRtu(byte.Parse(StationNum));
             client.AddressStartWithZero = StartWithZero;//设置地址基准0对应地址0
             client.IsClearCacheBeforeRead = false;
             client.IsStringReverse = false;
@@ -184,16 +184,16 @@ namespace QuaviRix
         {
             return read.IsSuccess ? read.Content.ToString() : "";
         }
-        private static void SetStates(PlcList list)
+        private static void SetStates(PlcList thisPlc)
         {
             try
             {
                 // Several RTU stations can share one serial port, so every channel with the same
                 // PortName takes this channel's state and client. Opening or closing one of them
                 // changes them all. Each request names its channel's station (see Station).
-                if(list.PlcType== "ModBus-RTU")//为串口的时候
+                if(thisPlc.PlcType== "ModBus-RTU")//为串口的时候
                 {
-                    JObject jObject = JObject.Parse(list.PlcInfo); //需要转换成Json类型的数据
+                    JObject jObject = JObject.Parse(thisPlc.PlcInfo); //需要转换成Json类型的数据
                     string PortName = Convert.ToString(jObject["PortName"]);
                     BaseDataLib.ListPlc.ForEach(item =>
                     {
@@ -204,17 +204,17 @@ namespace QuaviRix
                             // ListPlc is indexed by IndexID - 1, so IndexID must be the 1-based
                             // position in ListPlc. Any exception, including a PlcInfo that is not
                             // JSON, is swallowed and leaves the remaining entries unchanged.
-                            BaseDataLib.ListPlc[item.IndexID - 1].States = list.States;
-                            BaseDataLib.ListPlc[item.IndexID - 1].PlcClient = list.PlcClient;
-                            BaseDataLib.ListPlc[item.IndexID - 1].readWriteNet = list.readWriteNet;
+                            BaseDataLib.ListPlc[item.IndexID - 1].States = thisPlc.States;
+                            BaseDataLib.ListPlc[item.IndexID - 1].PlcClient = thisPlc.PlcClient;
+                            BaseDataLib.ListPlc[item.IndexID - 1].readWriteNet = thisPlc.readWriteNet;
                         }
                     });
                 }
                 else
                 {
-                    BaseDataLib.ListPlc[list.IndexID - 1].States = list.States;
-                    BaseDataLib.ListPlc[list.IndexID - 1].PlcClient = list.PlcClient;
-                    BaseDataLib.ListPlc[list.IndexID - 1].readWriteNet = list.readWriteNet;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].States = thisPlc.States;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].PlcClient = thisPlc.PlcClient;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].readWriteNet = thisPlc.readWriteNet;
                 }
             }
             catch
@@ -317,11 +317,9 @@ namespace QuaviRix
                     value = (DoubleLib.GetDoubleFromByteArray(databyte, MsgStart, format)).ToString();
                     break;
                 case "string":
-                    int startIndex = pt.AddressStart;
-                    int EndIndex = pt.AddressEnd;
                     // The length passed is AddressEnd - AddressStart + 1, so addresses 20 to 24
                     // give 5. NULs are not stripped here, unlike ReadSinglePointAsync.
-                    value = StringLib.GetStringFromByteArrayByEncoding(databyte, MsgStart, EndIndex - startIndex + 1, System.Text.Encoding.UTF8).ToString();//存储IP地址等字符串
+                    value = StringLib.GetStringFromByteArrayByEncoding(databyte, MsgStart, pt.AddressEnd - pt.AddressStart + 1, System.Text.Encoding.UTF8);//存储IP地址等字符串
                     break;
                 case "bool":
                     // Unlike the other types, bool skips databyte and makes its own synchronous
@@ -341,22 +339,19 @@ namespace QuaviRix
                         case 2:
                         {
                             byte[] a2byte = ByteArrayLib.Get2BytesFromByteArray(databyte, MsgStart, format);
-                            bool temp2 = BitLib.GetBitFromByte(a2byte[BitArrIndex], BitIndex);
-                            value = temp2.ToString();
+                            value = BitLib.GetBitFromByte(a2byte[BitArrIndex], BitIndex).ToString();
                             break;
                         }
                         case 4:
                         {
                             byte[] a4byte = ByteArrayLib.Get4BytesFromByteArray(databyte, MsgStart, format);
-                            bool temp4 = BitLib.GetBitFromByte(a4byte[BitArrIndex], BitIndex);
-                            value = temp4.ToString();
+                            value = BitLib.GetBitFromByte(a4byte[BitArrIndex], BitIndex).ToString();
                             break;
                         }
                         case 8:
                         {
                             byte[] a8byte = ByteArrayLib.Get8BytesFromByteArray(databyte, MsgStart, format);
-                            bool temp8 = BitLib.GetBitFromByte(a8byte[BitArrIndex], BitIndex);
-                            value = temp8.ToString();
+                            value = BitLib.GetBitFromByte(a8byte[BitArrIndex], BitIndex).ToString();
                             break;
                         }
                     }
@@ -513,27 +508,19 @@ namespace QuaviRix
                         result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToBoolean(value));
                         break;
                     case "bit":
-                        string realAddress = address;
                         // Uses the same bit-to-byte mapping as PlcWrite, but the register is
                         // AddressStart rather than a dotted string. BitStart 3 selects byte 1, bit
                         // 3, and BitStart 12 selects byte 0, bit 4.
                         int BitArrIndex = Math.Abs(thispt.BitStart / 8-1);
                         int BitIndex = thispt.BitStart % 8;
                         bool realVal = Convert.ToBoolean(value);
-                        var read = thisPlc.readWriteNet.Read(realAddress, 1);
+                        var read = thisPlc.readWriteNet.Read(address, 1);
                         read.Content[BitArrIndex]=SetbitValue(read.Content[BitArrIndex], BitIndex, realVal);
-                        result = await thisPlc.readWriteNet.WriteAsync(realAddress, read.Content);
+                        result = await thisPlc.readWriteNet.WriteAsync(address, read.Content);
                         break;
                 }
                 if (result.IsSuccess)
                 {
-                    //流Id,200正常
-                    var data = new
-                    {
-                        Id = id,
-                        code = 200,
-                        msg = "点位" + PtTag + "写入成功！",
-                    };
                     resultdata.Success = true;
                     resultdata.code = "200";
                     resultdata.msg = "点位" + PtTag + "写入成功！";

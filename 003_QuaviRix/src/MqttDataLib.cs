@@ -52,8 +52,8 @@ namespace QuaviRix
                     if (!(((HslCommunication.MQTT.MqttClient)thisPlc.PlcClient).IsConnected))
                     {
                         // 连接
-                        var doo = ((HslCommunication.MQTT.MqttClient)thisPlc.PlcClient).ConnectServer();
-                        if (doo.IsSuccess)
+                        var connection = ((HslCommunication.MQTT.MqttClient)thisPlc.PlcClient).ConnectServer();
+                        if (connection.IsSuccess)
                         {
                             // Topics are subscribed after every successful connect. SubTopic is
                             // comma-separated, and spaces around the commas stay part of the topic
@@ -72,8 +72,6 @@ namespace QuaviRix
                             // 连接状态
                             thisPlc.States = 1;
 
-                            // 更新本地
-                            var myplc = BaseDataLib.ListPlc;
                             newResult.Success = true;
                             newResult.data = thisPlc.ToJsonString();
                             newResult.msg = "MQTT通道【" + thisPlc.PlcName + "】连接成功:";
@@ -114,13 +112,11 @@ namespace QuaviRix
                 ((HslCommunication.MQTT.MqttClient)thisPlc.PlcClient).ConnectClose();
                 // Clearing the client makes the next ConnectChannel build a new one.
                 thisPlc.PlcClient = null;
-                thisPlc.PlcClient = null;
                 // 本地
                 QuaroZo.PlcList OldPlc = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
                 if (OldPlc != null)
                 {
                     OldPlc.States = thisPlc.States;
-                    OldPlc.PlcClient = thisPlc.PlcClient;
                     OldPlc.PlcClient = thisPlc.PlcClient;
                 }
                 newResult.Success = true;
@@ -149,16 +145,16 @@ namespace QuaviRix
                 // The topic must equal a subscribed topic string exactly.
                 if (client.SubcribeTopics.Contains(topic))
                 {
-                    string msgTopic = Encoding.UTF8.GetString(payload);
+                    string payloadText = Encoding.UTF8.GetString(payload);
                     // 解析
-                    List<jxmodel> alljoints= JsonTools.ExtractAllValues(msgTopic);
+                    List<jxmodel> values= JsonTools.ExtractAllValues(payloadText);
                     // All points updated from one message share this timestamp.
                     DateTime dt = DateTime.Now;
                     // The channel is found through the ClientId that ConnectChannel set from
                     // PlcCode, so PlcCode must be unique across channels.
                     QuaroZo.PlcList thisPlc = BaseDataLib.ListPlc.Find(x => x.PlcCode == client.ConnectionOptions.ClientId);
                     //解析数据
-                    foreach (var item in alljoints)
+                    foreach (var item in values)
                     {
                         // 数组属性
                         if (item.Value != null)
@@ -173,11 +169,11 @@ namespace QuaviRix
                                 // the matched array entry. For example, "data[*].value" with Index
                                 // 2 becomes "data[2].value", which is then looked up by exact Path
                                 // among all values parsed from the same message.
-                                string oldVal = thisPoint.ExternalVal.Replace("[*]",$"[{item.Index}]");
-                                var newVal= alljoints.Find(x => x.Path == oldVal);
-                                if (newVal!=null)
+                                string valuePath = thisPoint.ExternalVal.Replace("[*]",$"[{item.Index}]");
+                                var valueItem = values.Find(x => x.Path == valuePath);
+                                if (valueItem!=null)
                                 {
-                                    var paramValue = newVal.Value == null ? "" : newVal.Value.ToString();
+                                    var paramValue = valueItem.Value == null ? "" : valueItem.Value.ToString();
                                     bool IsRedisStore = false;
                                     // The flag is true only when the text differs from the stored
                                     // value. The timestamp and the event are updated on every

@@ -67,12 +67,12 @@ namespace QuaviRix
                     thisPlc.States = 1;
                     // The state is copied onto the ListPlc entry with the same Id, so readers of
                     // that list see it even when thisPlc is a different object.
-                    PlcList list = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
-                    if (list != null)
+                    PlcList cachedPlc = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
+                    if (cachedPlc != null)
                     {
-                        list.States = thisPlc.States;
-                        list.PlcClient = thisPlc.PlcClient;
-                        list.readWriteNet = thisPlc.readWriteNet;
+                        cachedPlc.States = thisPlc.States;
+                        cachedPlc.PlcClient = thisPlc.PlcClient;
+                        cachedPlc.readWriteNet = thisPlc.readWriteNet;
                     }
                     res.Success = true;
                     res.data = thisPlc.ToJsonString();
@@ -106,12 +106,12 @@ namespace QuaviRix
                 pSpaceCTLNET.Common.StopAPI();
                 thisPlc.PlcClient = null;
                 thisPlc.readWriteNet = null;
-                PlcList list = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
-                if (list != null)
+                PlcList cachedPlc = BaseDataLib.ListPlc.Find(x => x.Id == thisPlc.Id);
+                if (cachedPlc != null)
                 {
-                    list.States = thisPlc.States;
-                    list.PlcClient = thisPlc.PlcClient;
-                    list.readWriteNet = thisPlc.readWriteNet;
+                    cachedPlc.States = thisPlc.States;
+                    cachedPlc.PlcClient = thisPlc.PlcClient;
+                    cachedPlc.readWriteNet = thisPlc.readWriteNet;
                 }
                 res.Success = true;
                 res.data = thisPlc.ToJsonString();
@@ -140,17 +140,17 @@ namespace QuaviRix
             // therefore completes with a Result rather than faulting.
             await Task.Run(() =>
             {
-                TagValue wp = new TagValue();
+                TagValue currentTag = new TagValue();
                 try
                 {
                     RealDataSet rds = new RealDataSet();
                     DataIO.Snapshot((DbConnector)thisPlc.PlcClient, vector, rds);
                     foreach (TagValue item in rds)
                     {
-                        wp = item;
+                        currentTag = item;
                         // A tag is matched to the first point of this channel whose AddressStart
                         // equals its TagId. Tags with no point are skipped.
-                        PlcPoint pp = BaseDataLib.ListPoint.Find(x => x.DevId == thisPlc.Id && x.AddressStart == (long)item.TagId);
+                        PlcPoint pp = BaseDataLib.ListPoint.Find(x => x.DevId == thisPlc.Id && x.AddressStart == item.TagId);
                         if (pp != null)
                         {
                             if (item.Value == null)
@@ -180,9 +180,9 @@ namespace QuaviRix
                 catch (Exception ex)
                 {
                     result.Success = false;
-                    // wp holds the last tag reached, or an empty TagValue if the failure came
-                    // before the first one.
-                    result.msg = $"通道【{thisPlc.PlcName}】[点{wp.TagId}]读取错误：" + ex.Message;
+                    // currentTag holds the last tag reached, or an empty TagValue if the failure
+                    // came before the first one.
+                    result.msg = $"通道【{thisPlc.PlcName}】[点{currentTag.TagId}]读取错误：" + ex.Message;
                 }
             });           
             return result;            

@@ -113,7 +113,7 @@ namespace QuaviRix
             }
             return result;
         }
-        private static void SetStates(PlcList list)
+        private static void SetStates(PlcList thisPlc)
         {          
             // Any exception, such as a PlcInfo that is not JSON, is swallowed and leaves the
             // remaining entries as they were.
@@ -121,9 +121,9 @@ namespace QuaviRix
             {
                 // All RTU channels on the same serial port share one client, so the state and
                 // client are copied to every entry with the same PortName.
-                if (list.PlcType == "ModBus-RTU")
+                if (thisPlc.PlcType == "ModBus-RTU")
                 {
-                    JObject channelInfoJObject = JObject.Parse(list.PlcInfo);                   
+                    JObject channelInfoJObject = JObject.Parse(thisPlc.PlcInfo);                   
                     string PortName = Convert.ToString(channelInfoJObject["PortName"]);                  
                     BaseDataLib.ListPlc.ForEach(item =>
                     {
@@ -131,18 +131,18 @@ namespace QuaviRix
                         string PortName2 = Convert.ToString(channelInfoJObject2["PortName"]);
                         if (PortName2 == PortName)
                         {
-                            BaseDataLib.ListPlc[item.IndexID - 1].States = list.States;
-                            BaseDataLib.ListPlc[item.IndexID - 1].PlcClient = list.PlcClient;
-                            BaseDataLib.ListPlc[item.IndexID - 1].readWriteNet = list.readWriteNet;
+                            BaseDataLib.ListPlc[item.IndexID - 1].States = thisPlc.States;
+                            BaseDataLib.ListPlc[item.IndexID - 1].PlcClient = thisPlc.PlcClient;
+                            BaseDataLib.ListPlc[item.IndexID - 1].readWriteNet = thisPlc.readWriteNet;
                         }
                     });
                 }
                 else
                 {
                     // IndexID is the 1-based position of the channel in BaseDataLib.ListPlc.
-                    BaseDataLib.ListPlc[list.IndexID - 1].States = list.States;
-                    BaseDataLib.ListPlc[list.IndexID - 1].PlcClient = list.PlcClient;
-                    BaseDataLib.ListPlc[list.IndexID - 1].readWriteNet = list.readWriteNet;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].States = thisPlc.States;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].PlcClient = thisPlc.PlcClient;
+                    BaseDataLib.ListPlc[thisPlc.IndexID - 1].readWriteNet = thisPlc.readWriteNet;
                 }                               
             }
             catch
@@ -151,7 +151,7 @@ namespace QuaviRix
         //PLC通道读取指定点位数据
         public async Task<string> ReadSinglePointAsync(PlcList thisPlc, string Address, string PtDataType)
         {
-            string message = "";
+            string value = "";
             // Returns an empty string when the channel is not connected, the read fails or
             // PtDataType is not one of the listed types.
             if (thisPlc.readWriteNet != null)
@@ -159,41 +159,41 @@ namespace QuaviRix
                 switch (PtDataType)
                 {
                     case "int":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt32Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt32Async(Address));
                         break;
                     case "short":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt16Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt16Async(Address));
                         break;
                     case "long":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt64Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadInt64Async(Address));
                         break;
                     case "uint":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt32Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt32Async(Address));
                         break;
                     case "ulong":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt64Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt64Async(Address));
                         break;
                     case "ushort":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt16Async(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadUInt16Async(Address));
                         break;
                     case "float":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadFloatAsync(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadFloatAsync(Address));
                         break;
                     case "double":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadDoubleAsync(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadDoubleAsync(Address));
                         break;
                     case "string":                       
                             // Reads with a length of 10 and strips the NUL padding from the
                             // decoded text.
-                            message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadStringAsync(Address, (ushort)10, Encoding.UTF8))
+                            value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadStringAsync(Address, 10, Encoding.UTF8))
                                .Replace("\0", "");
                         break;
                     case "bool":
-                        message = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadBoolAsync(Address));
+                        value = ModbusDataLib.ReadText(await thisPlc.readWriteNet.ReadBoolAsync(Address));
                         break;
                 }
             }
-            return message;
+            return value;
         }
         //解析多个sql定义的点位
         public static string ReadMultiPoint(byte[] databyte, PlcList thisPlc, PlcPoint pt)
@@ -201,78 +201,74 @@ namespace QuaviRix
             // thisPlc.DataFormat must be the exact name of a DataFormat member, otherwise
             // Enum.Parse throws.
             DataFormat dataFormat = (DataFormat)Enum.Parse(typeof(DataFormat), thisPlc.DataFormat);
-            string message = "";
+            string value = "";
             //偏移量
             int offset = (pt.MsgStart - 1) * 2;
             switch (pt.PtDataType)
             {
                 case "int":
-                    message = IntLib.GetIntFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = IntLib.GetIntFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "short":
-                    message = ShortLib.GetShortFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = ShortLib.GetShortFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "long":
-                    message = LongLib.GetLongFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = LongLib.GetLongFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "uint":
-                    message = UIntLib.GetUIntFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = UIntLib.GetUIntFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "ulong":
-                    message = ULongLib.GetULongFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = ULongLib.GetULongFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "ushort":
-                    message = UShortLib.GetUShortFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = UShortLib.GetUShortFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "float":
-                    message = FloatLib.GetFloatFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = FloatLib.GetFloatFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "double":
-                    message = DoubleLib.GetDoubleFromByteArray(databyte, offset, dataFormat).ToString();
+                    value = DoubleLib.GetDoubleFromByteArray(databyte, offset, dataFormat).ToString();
                     break;
                 case "string":
                     // The string length comes from the address span, so AddressStart 10 and
                     // AddressEnd 14 give 5.
-                    message = StringLib.GetStringFromByteArrayByEncoding(databyte, offset, pt.AddressEnd - pt.AddressStart + 1, System.Text.Encoding.UTF8).ToString();
+                    value = StringLib.GetStringFromByteArrayByEncoding(databyte, offset, pt.AddressEnd - pt.AddressStart + 1, System.Text.Encoding.UTF8);
                     break;
                 case "bit":                   
-                    int Lengh = (pt.MsgEnd - pt.MsgStart + 1) * 2;
+                    int BitCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
                     int BitArrIndex = pt.BitStart / 8;
                     int BitIndex = pt.BitEnd % 8;
                     // Only spans of 2, 4 or 8 bytes yield a value; any other length leaves the
-                    // message empty.
-                    switch (Lengh)
+                    // value empty.
+                    switch (BitCount)
                     {
                         case 2:
                             byte[] offsetBytes2 = ByteArrayLib.Get2BytesFromByteArray(databyte, offset, dataFormat);                           
-                            bool flag2 = BitLib.GetBitFromByte(offsetBytes2[BitArrIndex], BitIndex);
-                            message = flag2.ToString();
+                            value = BitLib.GetBitFromByte(offsetBytes2[BitArrIndex], BitIndex).ToString();
                             break;
                         case 4:
                             byte[] offsetBytes4 = ByteArrayLib.Get4BytesFromByteArray(databyte, offset, dataFormat);                          
-                            bool flag4 = BitLib.GetBitFromByte(offsetBytes4[BitArrIndex], BitIndex);
-                            message = flag4.ToString();
+                            value = BitLib.GetBitFromByte(offsetBytes4[BitArrIndex], BitIndex).ToString();
                             break;
                         case 8:
                             byte[] offsetBytes8 = ByteArrayLib.Get8BytesFromByteArray(databyte, offset, dataFormat);                         
-                            bool flag8 = BitLib.GetBitFromByte(offsetBytes8[BitArrIndex], BitIndex);
-                            message = flag8.ToString();
+                            value = BitLib.GetBitFromByte(offsetBytes8[BitArrIndex], BitIndex).ToString();
                             break;
                     }
                     break;
                 case "bool":                   
                     // Unlike the other types, this reads the device directly at AddressStart
                     // instead of taking bytes from databyte. A failed read gives an empty string.
-                    OperateResult<bool> flag3 = thisPlc.readWriteNet.ReadBool(pt.AddressStart.ToString());
-                    message = ModbusDataLib.ReadText(flag3);
-                    if (message == null)
+                    value = ModbusDataLib.ReadText(thisPlc.readWriteNet.ReadBool(pt.AddressStart.ToString()));
+                    if (value == null)
                     {
-                        message = "";
+                        value = "";
                         break;
                     }
                     break;                   
             }
-            return message;
+            return value;
         }
         //按地址批量读取数据
         public static async Task<Result> ReadData(PlcList thisPlc,DateTime dt, bool IsRedisStore, Action<PlcList, PlcPoint, DateTime, bool> action = null)
@@ -312,12 +308,12 @@ namespace QuaviRix
                             return;
                         }
                     }
-                    List < PlcPoint > list2 = BaseDataLib.ListPoint.Where(t => t.DevId == thisPlc.Id).ToList();
-                    for (int i = 0; i < list2.Count; i++)
+                    List<PlcPoint> points = BaseDataLib.ListPoint.Where(t => t.DevId == thisPlc.Id).ToList();
+                    for (int i = 0; i < points.Count; i++)
                     {
-                        PlcPoint pt = list2[i];
-                        string message = ModbusDataLib.ReadMultiPoint(totalBytes, thisPlc, pt);
-                        pt.PtVal = message;                       
+                        PlcPoint pt = points[i];
+                        string value = ModbusDataLib.ReadMultiPoint(totalBytes, thisPlc, pt);
+                        pt.PtVal = value;                       
                         // Each point is handed to action, when given, right after its PtVal is set.
                         action?.Invoke(thisPlc, pt, dt, IsRedisStore);
                     }
@@ -356,8 +352,8 @@ namespace QuaviRix
                 }
                 thispt.PtRealVal = value;
                 resultdata.data = thispt.ToJsonString();
-                PlcList item = BaseDataLib.ListPlc.Find(x => x.Id == thispt.DevId);
-                if (item == null)
+                PlcList thisPlc = BaseDataLib.ListPlc.Find(x => x.Id == thispt.DevId);
+                if (thisPlc == null)
                 {
                     resultdata.msg = "点位" + PtTag + "写入失败,原因：系统找不到对应的采集通道！";
                     return resultdata;
@@ -367,36 +363,36 @@ namespace QuaviRix
                 switch (thispt.PtDataType)
                 {
                     case "int":
-                        result = await item.readWriteNet.WriteAsync(address, int.Parse(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, int.Parse(value));
                         break;
                     case "short":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToInt16(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToInt16(value));
                         break;
                     case "long":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToInt64(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToInt64(value));
                         break;
                     case "uint":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToUInt32(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToUInt32(value));
                         break;
                     case "ulong":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToUInt64(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToUInt64(value));
                         break;
                     case "ushort":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToUInt16(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToUInt16(value));
                         break;
                     case "float":
                         // float.Parse and double.Parse use the current culture's decimal
                         // separator.
-                        result = await item.readWriteNet.WriteAsync(address, float.Parse(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, float.Parse(value));
                         break;
                     case "double":
-                        result = await item.readWriteNet.WriteAsync(address, double.Parse(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, double.Parse(value));
                         break;
                     case "string":                       
-                            result = await item.readWriteNet.WriteAsync(address, value, 10, Encoding.UTF8);
+                            result = await thisPlc.readWriteNet.WriteAsync(address, value, 10, Encoding.UTF8);
                         break;
                     case "bool":
-                        result = await item.readWriteNet.WriteAsync(address, Convert.ToBoolean(value));
+                        result = await thisPlc.readWriteNet.WriteAsync(address, Convert.ToBoolean(value));
                         break;
                     case "bit":
                         string realAddress = thispt.AddressStart.ToString();
@@ -410,19 +406,13 @@ namespace QuaviRix
                         // Reads the single register that holds the bit, changes one bit and writes
                         // both bytes back, so the other bits are written with the values just
                         // read.
-                        OperateResult<byte[]> oper = item.readWriteNet.Read(realAddress, 1);
+                        OperateResult<byte[]> oper = thisPlc.readWriteNet.Read(realAddress, 1);
                         oper.Content[BitArrIndex] = SetbitValue(oper.Content[BitArrIndex], BitIndex, realVal);
-                        result = await item.readWriteNet.WriteAsync(realAddress, oper.Content);
+                        result = await thisPlc.readWriteNet.WriteAsync(realAddress, oper.Content);
                         break;
                 }
                 if (result.IsSuccess)
                 {
-                    var data = new
-                    {
-                        id = id,
-                        code = 200,
-                        msg = "点位" + PtTag + "写入成功！"
-                    };
                     resultdata.Success = true;
                     resultdata.code = "200";
                     resultdata.msg = "点位" + PtTag + "写入成功！";                   
