@@ -250,12 +250,12 @@ namespace QuaviRix
                     formula = "[原]";
                 }
                 formula = formula.Replace("[原]", PtVal);
-                int test = 0;
+                int pass = 0;
                 while (true)
                 {
-                    test++;
+                    pass++;
                     int start = formula.IndexOf('[');
-                    if (start < 0 || test > 20)
+                    if (start < 0 || pass > 20)
                     {
                         break;
                     }
@@ -306,12 +306,12 @@ namespace QuaviRix
                         string columnName = v.Key;
                         if (!dbcontext.DbMaintenance.IsAnyColumn(tablename, columnName, false))
                         {
-                            DbColumnInfo addB = new DbColumnInfo();
-                            addB.DbColumnName = columnName;
-                            addB.DataType = "varchar";
-                            addB.Length = 20;
-                            addB.IsNullable = true;
-                            dbcontext.DbMaintenance.AddColumn(tablename, addB);
+                            DbColumnInfo column = new DbColumnInfo();
+                            column.DbColumnName = columnName;
+                            column.DataType = "varchar";
+                            column.Length = 20;
+                            column.IsNullable = true;
+                            dbcontext.DbMaintenance.AddColumn(tablename, column);
                             dbcontext.DbMaintenance.AddDefaultValue(tablename, columnName, "");
                         }
                     }

@@ -26,11 +26,10 @@ namespace QuaviRix
                 // key yields null.
                 return (T)obj[key];
             }
-            catch (Exception ex)
+            catch
             {
                 // Any failure, such as a missing file, key or unconvertible value, falls back to
                 // the string "0" when T takes a string, and to default(T), such as 0, otherwise.
-                string msg = ex.Message;
                 object dy = "0";
                 return dy is T ? (T)dy : default(T);
             }
@@ -57,11 +56,10 @@ namespace QuaviRix
 
                 System.IO.File.WriteAllText(path, output);
             }
-            catch (Exception ex)
+            catch
             {
                 // Failures are swallowed, and the file is unchanged unless WriteAllText was
                 // reached.
-                string MSg = ex.Message;
             }
         }
     }

@@ -101,10 +101,10 @@ namespace QuaviRix
         public void ListClear(string redisKey, int db = -1)
         {
             // Uses the db argument, not the database chosen in the constructor.
-            var dic = GetDatabase(db);
+            var database = GetDatabase(db);
             // A start index greater than the stop index keeps no elements, so Redis removes the
             // whole list and deletes the key.
-            dic.ListTrim(redisKey, 1, 0);//清空ReidsList
+            database.ListTrim(redisKey, 1, 0);//清空ReidsList
         }
         #region 公用
 
@@ -344,7 +344,6 @@ namespace QuaviRix
 
             // Stored as UTF-8 JSON bytes so StringGet can read it back with Deserialize.
             byte[] serializer = Serialize(data);//转成二进制数组
-            var expiry = TimeSpan.FromMinutes(cacheTime);//转成分钟   
             _db.StringSet(key, serializer);
         }
 
@@ -419,7 +418,7 @@ namespace QuaviRix
                 {
                     _db.KeyDelete(item.ToString());
                 }
-                long flag = _db.SortedSetRemoveRangeByScore(redisKey, start, stop);
+                _db.SortedSetRemoveRangeByScore(redisKey, start, stop);
                 res.Success = true;
                 res.msg = "ok";
             }

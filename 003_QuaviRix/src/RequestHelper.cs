@@ -41,8 +41,6 @@ namespace QuaviRix
             {
                 //创建请求客户端                
                 WebClient client = new WebClient();
-                //设置请求地址
-                string adress = url;
                 //设置请求编码格式为utf-8
                 client.Encoding = System.Text.Encoding.UTF8;
                 //设置请求头为json
@@ -53,7 +51,7 @@ namespace QuaviRix
                     client.Headers.Add("Authorization", token);
                 }
                 //发送请求，返回获取信息
-                result = client.DownloadString(adress);
+                result = client.DownloadString(url);
             }
             catch (Exception ex)
             {
@@ -75,8 +73,6 @@ namespace QuaviRix
             {
                 //创建请求客户端                
                 WebClient client = new WebClient();
-                //发送请求
-                string adress = url;
                 //设置请求编码格式为utf-8
                 client.Encoding = System.Text.Encoding.UTF8;
                 //设置请求头为json
@@ -91,7 +87,7 @@ namespace QuaviRix
                 string body = JsonConvert.SerializeObject(Param);
 
                 //发送请求，返回获取信息
-                result = client.UploadString(adress, body);
+                result = client.UploadString(url, body);
             }
             catch (Exception ex)
             {
@@ -117,7 +113,7 @@ namespace QuaviRix
         /// <param name="Parameters">参数对象</param>
         /// <param name="token">token</param>
         /// <returns>返回内容或异常信息</returns>
-        public string PostAAA(string PostUrl, object Parameters, string token = null)
+        public string PostJson(string PostUrl, object Parameters, string token = null)
         {
             // Unlike ReqPostApi, a failure here returns ex.ToString() (type, message and stack
             // trace) rather than JSON.

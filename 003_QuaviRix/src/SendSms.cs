@@ -25,16 +25,16 @@ namespace QuaviRix
             // ["a","b"] and an empty Paras becomes [""]. Each value is written as an escaped JSON
             // string. The split runs outside the try, so a null Paras throws instead of returning
             // error JSON.
-            var Temp = "[";
+            var templateParas = "[";
             for (int i = 0; i < paras_arr.Length; i++)
             {
                 if (i == (paras_arr.Length - 1))
                 {
-                    Temp = Temp + JsonConvert.ToString(paras_arr[i]) + "]";
+                    templateParas = templateParas + JsonConvert.ToString(paras_arr[i]) + "]";
                 }
                 else
                 {
-                    Temp = Temp + JsonConvert.ToString(paras_arr[i]) + ",";
+                    templateParas = templateParas + JsonConvert.ToString(paras_arr[i]) + ",";
                 }
             }
 
@@ -50,7 +50,7 @@ namespace QuaviRix
                                     {"from", sender},
                                     {"to", receiver},
                                     {"templateId", templateId},
-                                    {"templateParas", Temp},
+                                    {"templateParas", templateParas},
                                     {"statusCallback", statusCallBack}
                                 };
                 // Sent as a form body, so templateParas travels as URL-encoded JSON text.
@@ -77,8 +77,8 @@ namespace QuaviRix
             // The 32 hash bytes become 64 uppercase hex characters, and Base64 of those characters
             // gives an 88-character PasswordDigest.
             var digest = BitConverter.ToString(hash).Replace("-", "");
-            var tmp = Convert.ToBase64String(Encoding.UTF8.GetBytes(digest));
-            var header = string.Format("UsernameToken Username=\"{0}\",PasswordDigest=\"{1}\",Nonce=\"{2}\",Created=\"{3}\"", appKey, tmp, nonce, now);
+            var passwordDigest = Convert.ToBase64String(Encoding.UTF8.GetBytes(digest));
+            var header = string.Format("UsernameToken Username=\"{0}\",PasswordDigest=\"{1}\",Nonce=\"{2}\",Created=\"{3}\"", appKey, passwordDigest, nonce, now);
             return header;
         }
     }

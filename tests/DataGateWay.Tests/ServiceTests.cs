@@ -138,13 +138,13 @@ namespace DataGateWay.Tests
             {
                 JObject get = JObject.Parse(request.ReqGetApi(url, "Bearer t1"));
                 JObject post = JObject.Parse(request.ReqPostApi(url, new { id = "1", name = "张三" }));
-                JObject aaa = JObject.Parse(request.PostAAA(url, new { id = 2 }, "t2"));
+                JObject json = JObject.Parse(request.PostJson(url, new { id = 2 }, "t2"));
                 JObject raw = JObject.Parse(request.Post("{\"id\":3}", url));
                 JObject form = JObject.Parse(request.Post("id=4", url, "application/x-www-form-urlencoded"));
 
                 Assert.Equal(("GET", "Bearer t1"), ((string)get["method"], (string)get["auth"]));
                 Assert.Equal(("POST", "{\"id\":\"1\",\"name\":\"张三\"}"), ((string)post["method"], (string)post["body"]));
-                Assert.Equal((2, "t2"), ((int)JObject.Parse((string)aaa["body"])["id"], (string)aaa["auth"]));
+                Assert.Equal((2, "t2"), ((int)JObject.Parse((string)json["body"])["id"], (string)json["auth"]));
                 Assert.Equal(("{\"id\":3}", "application/json; charset=UTF-8"), ((string)raw["body"], (string)raw["type"]));
                 Assert.Equal(("id=4", "application/x-www-form-urlencoded; charset=UTF-8"), ((string)form["body"], (string)form["type"]));
             }
