@@ -155,8 +155,7 @@ namespace QuaviRix
             {
                 // Returns false both when the member already existed and only had its score
                 // updated, and on error.
-                bool flag = _db.SortedSetAdd(redisKey, member, score);
-                return flag;
+                return _db.SortedSetAdd(redisKey, member, score);
             }
             catch { return false; }
         }
@@ -199,8 +198,7 @@ namespace QuaviRix
         {
             try
             {
-                bool flag = _db.SortedSetRemove(redisKey, member);
-                return flag;
+                return _db.SortedSetRemove(redisKey, member);
             }
             catch { return false; }
         }
@@ -208,8 +206,7 @@ namespace QuaviRix
         {
             try
             {
-                long flag = _db.SortedSetRemoveRangeByScore(redisKey, start, stop);
-                return flag;
+                return _db.SortedSetRemoveRangeByScore(redisKey, start, stop);
             }
             catch { return 0; }
         }
@@ -235,8 +232,7 @@ namespace QuaviRix
             {
                 // The result is the list length after the push, at least 1, so 0 here only means
                 // the call failed.
-                long values = _db.ListLeftPush(redisKey, Fields);
-                return values;
+                return _db.ListLeftPush(redisKey, Fields);
             }
             catch { return 0; }
         }
@@ -246,10 +242,9 @@ namespace QuaviRix
         {
             try
             {
-                Task<bool> values = _db.SetAddAsync(redisKey, Fields);
                 // Blocks on the task; false means the member was already in the set or the call
                 // failed.
-                return values.Result;
+                return _db.SetAddAsync(redisKey, Fields).Result;
             }
             catch { return false; }
         }
@@ -283,8 +278,7 @@ namespace QuaviRix
             // A missing key or field gives default(T) rather than an exception.
             if (!rValue.HasValue) return default(T); //为空直接返回默认值
             // The stored string must be JSON that fits T.
-            var result = JsonConvert.DeserializeObject<T>(rValue);
-            return result;
+            return JsonConvert.DeserializeObject<T>(rValue);
         }
 
         /// <summary>
@@ -296,8 +290,7 @@ namespace QuaviRix
         {
             try
             {
-                Task<HashEntry[]> values = _db.HashGetAllAsync(redisKey);
-                return values.Result.ToStringDictionary();
+                return _db.HashGetAllAsync(redisKey).Result.ToStringDictionary();
             }
             catch { return new Dictionary<string, string>(); }
         }
@@ -307,9 +300,8 @@ namespace QuaviRix
         {
             try
             {
-                Task<bool> values = _db.HashDeleteAsync(redisKey, hashFields);
                 // False when the field did not exist as well as on error.
-                return values.Result;
+                return _db.HashDeleteAsync(redisKey, hashFields).Result;
             }
             catch { return false; }
         }
@@ -318,9 +310,8 @@ namespace QuaviRix
         {
             try
             {
-                Task<long> values = _db.HashDeleteAsync(redisKey, hashFields);
                 // Returns how many of the given fields were removed.
-                return values.Result;
+                return _db.HashDeleteAsync(redisKey, hashFields).Result;
             }
             catch { return 0; }
         }
@@ -359,8 +350,7 @@ namespace QuaviRix
             if (!value.HasValue)
                 return default(T); //为空直接返回默认值
 
-            var result = Deserialize<T>(value);
-            return result;
+            return Deserialize<T>(value);
         }
 
         /// <summary>

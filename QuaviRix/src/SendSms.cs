@@ -59,13 +59,11 @@ namespace QuaviRix
                 var result = response.Content.ReadAsStringAsync().Result;
                 // code 200 only means a response arrived. StatusCode carries the real HTTP status,
                 // and the response body is not returned.
-                var backValue = new { code = 200, StatusCode = response.StatusCode, Msg = "发送成功！" }.ToJsonString();
-                return backValue;
+                return new { code = 200, StatusCode = response.StatusCode, Msg = "发送成功！" }.ToJsonString();
             }
             catch (Exception ex)
             {
-                var backValue = new { code = 100, StatusCode = "", Msg = ex.Message }.ToJsonString();
-                return backValue;
+                return new { code = 100, StatusCode = "", Msg = ex.Message }.ToJsonString();
             }
         }
         public string BuildWSSEHeader(string appKey, string appSecret)
@@ -78,8 +76,7 @@ namespace QuaviRix
             // gives an 88-character PasswordDigest.
             var digest = BitConverter.ToString(hash).Replace("-", "");
             var passwordDigest = Convert.ToBase64String(Encoding.UTF8.GetBytes(digest));
-            var header = string.Format("UsernameToken Username=\"{0}\",PasswordDigest=\"{1}\",Nonce=\"{2}\",Created=\"{3}\"", appKey, passwordDigest, nonce, now);
-            return header;
+            return string.Format("UsernameToken Username=\"{0}\",PasswordDigest=\"{1}\",Nonce=\"{2}\",Created=\"{3}\"", appKey, passwordDigest, nonce, now);
         }
     }
 }
