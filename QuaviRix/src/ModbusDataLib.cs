@@ -329,12 +329,12 @@ namespace QuaviRix
                 case "bit":
                     // Only counts of 2, 4 or 8 select a branch below; any other count leaves value
                     // as an empty string.
-                    int BitCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
+                    int ByteCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
                     // The byte comes from BitStart and the bit from BitEnd, after the bytes are
                     // reordered by format. BitStart 10 picks byte 1, and BitEnd 10 picks bit 2.
                     int BitArrIndex = pt.BitStart / 8;
                     int BitIndex = pt.BitEnd % 8;
-                    switch (BitCount)
+                    switch (ByteCount)
                     {
                         case 2:
                         {

@@ -236,12 +236,12 @@ namespace QuaviRix
                     value = StringLib.GetStringFromByteArrayByEncoding(databyte, offset, pt.AddressEnd - pt.AddressStart + 1, System.Text.Encoding.UTF8);
                     break;
                 case "bit":                   
-                    int BitCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
+                    int ByteCount = (pt.MsgEnd - pt.MsgStart + 1) * 2;
                     int BitArrIndex = pt.BitStart / 8;
                     int BitIndex = pt.BitEnd % 8;
                     // Only spans of 2, 4 or 8 bytes yield a value; any other length leaves the
                     // value empty.
-                    switch (BitCount)
+                    switch (ByteCount)
                     {
                         case 2:
                             byte[] offsetBytes2 = ByteArrayLib.Get2BytesFromByteArray(databyte, offset, dataFormat);                           
